@@ -1,4 +1,3 @@
-using Mapsui.Nts.Editing;
 using System;
 
 namespace DataViewer

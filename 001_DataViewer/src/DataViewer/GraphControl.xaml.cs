@@ -1,6 +1,7 @@
-using Mapsui.Rendering.Skia.SkiaStyles;
+#if WINDOWS
 using Microsoft.UI.Input;
 using Microsoft.UI.Xaml.Input;
+#endif
 using System;
 using System.Collections.Generic;
 
@@ -121,6 +122,7 @@ public partial class GraphControl : ContentView
             return;
         }
 
+#if WINDOWS
         // The wheel is not exposed by GraphicsView, so the WinUI platform view is hooked directly.
         // The handlersSet flag keeps a second handler change from adding the lambda twice.
         var mauiGVE = (Microsoft.Maui.Platform.PlatformTouchGraphicsView)gv.Handler.PlatformView;
@@ -140,6 +142,7 @@ public partial class GraphControl : ContentView
 
             gv_MoveWheelInteraction(s, pwe);
         };
+#endif
 
         handlersSet = true;
     }

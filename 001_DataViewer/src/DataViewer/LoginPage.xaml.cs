@@ -1,6 +1,5 @@
 namespace DataViewer;
 
-using DataViewer.Views;
 using Microsoft.Maui.Devices;
 using System;
 

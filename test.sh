@@ -1,0 +1,20 @@
+#!/usr/bin/env bash
+# Builds every project and runs every test project; the last line sums them: "N passed, N failed".
+# The net48 tests run under Mono and need a display, so they run under xvfb-run.
+set -u
+cd "$(dirname "$0")"
+dotnet build DataScience.sln || { echo "0 passed, 1 failed"; exit 1; }
+passed=0; failed=0; skipped=0; status=0
+for project in $(grep -rl --include='*.csproj' Microsoft.NET.Test.Sdk . | sort); do
+  log=$(mktemp)
+  runner=""; grep -q '<TargetFramework>net48' "$project" && runner="xvfb-run -a"
+  $runner dotnet test "$project" --no-build 2>&1 | tee "$log"
+  [ "${PIPESTATUS[0]}" -eq 0 ] || status=1
+  line=$(grep -E '(Passed|Failed)! +- ' "$log" | tail -n 1)
+  [ -n "$line" ] || { status=1; failed=$((failed + 1)); }
+  count() { echo "$line" | grep -oE "$1: +[0-9]+" | grep -oE '[0-9]+' || echo 0; }
+  passed=$((passed + $(count Passed))); failed=$((failed + $(count Failed))); skipped=$((skipped + $(count Skipped)))
+  rm -f "$log"
+done
+echo "$passed passed, $failed failed, $skipped skipped"
+exit $status
