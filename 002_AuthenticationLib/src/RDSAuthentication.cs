@@ -57,6 +57,7 @@ namespace AuthenticationLib
     {
         private static string ClientId = "00000000-0000-0000-0000-000000000000";
         private static string Tenant = "00000000-0000-0000-0000-000000000000";
+        private static string AccountService = Environment.GetEnvironmentVariable("CONNECTED_FLEET_ACCOUNT_URL") ?? "https://connected.fleet-services.example/api/account/v1/login/";
 
         public IPublicClientApplication PublicClientApp;
 
@@ -92,7 +93,7 @@ namespace AuthenticationLib
                 // The token is spliced into the JSON text without escaping, so a quote or
                 // backslash in it yields a malformed body. A new HttpClient is created on every
                 // call.
-                HttpResponseMessage response = await client.PutAsync("https://connected.fleet-services.example/api/account/v1/login/validate", new StringContent(@"{ ""authToken"": """ + authToken + @""" }", Encoding.UTF8, "application/json"));
+                HttpResponseMessage response = await client.PutAsync(AccountService + "validate", new StringContent(@"{ ""authToken"": """ + authToken + @""" }", Encoding.UTF8, "application/json"));
                 // Only 200 counts as success; any other status returns null with LastError set.
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
@@ -119,7 +120,7 @@ namespace AuthenticationLib
             // Cleared first so a failed attempt never leaves the previous login visible through
             // LoginData.
             loginData = null;
-            var request = (HttpWebRequest)WebRequest.Create("https://connected.fleet-services.example/api/account/v1/login/email");
+            var request = (HttpWebRequest)WebRequest.Create(AccountService + "email");
             request.Method = "PUT";
             request.ContentType = "application/json";
 
@@ -172,7 +173,7 @@ namespace AuthenticationLib
                 AuthenticationResult result = await PublicClientApp.AcquireTokenInteractive(null).ExecuteAsync();
 
                 // Call RDS server to authenticate with Ralneren bearer token.
-                var request = (HttpWebRequest)WebRequest.Create("https://connected.fleet-services.example/api/account/v1/login/ralneren");
+                var request = (HttpWebRequest)WebRequest.Create(AccountService + "ralneren");
                 request.Method = "PUT";
                 request.ContentType = "application/json";
 

@@ -8,16 +8,15 @@ namespace DataViewer.Tests
     [TestClass]
     public class AppTests
     {
-        /// <summary>
-        /// One app a test run, started as the program starts it.
-        /// </summary>
-        static FleetHost host;
-        public static FleetHost Host => host ??= new FleetHost();
+        static FleetHost Host => Fleet.Host;
+
+        [AssemblyCleanup]
+        public static void StopServer() => Fleet.StopServer();
 
         [TestMethod]
         public void StartsToLoginPageWithItsColours()
         {
-            var page = Host.Run(() => Host.CurrentPage);
+            var page = Fleet.BackToStart();
             Assert.IsInstanceOfType(page, typeof(LoginPage));
             Assert.AreEqual("Connected Fleet Dataviewer - Login", page.Title);
             Assert.AreEqual(Color.FromArgb("#F6F6F6"), page.BackgroundColor);

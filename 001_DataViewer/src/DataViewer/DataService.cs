@@ -137,7 +137,7 @@ namespace DataViewer
         /// </summary>
         static HttpClient client = new HttpClient(handler)
         {
-            BaseAddress = new Uri("https://connected.fleet.example/api/fleet/v1/firehub/interface/data/"),
+            BaseAddress = new Uri(Environment.GetEnvironmentVariable("CONNECTED_FLEET_DATA_URL") ?? "https://connected.fleet.example/api/fleet/v1/firehub/interface/data/"),
             DefaultRequestHeaders =
                     {
                         Authorization = new AuthenticationHeaderValue("Bearer", LoginPage.auth.LoginData.authToken)
