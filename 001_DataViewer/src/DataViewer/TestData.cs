@@ -317,14 +317,14 @@ namespace DataViewer
                 padded[i] = samples[samples.Length - 1 - (i - (samples.Length + halfPadding))];
 
             // The returned array drops the DC bin, so it holds padded.Length - 1 values and bin i
-            // sits one bin above DC.
+            // is frequency i + 1.
             Complex[] spectrum = FFT(padded, padded.Length);
             int binCount = spectrum.Length / 2;
             double[] frequencies = new double[binCount];
             double[] magnitudes = new double[binCount];
             for (int i = 0; i < frequencies.Length; i++)
             {
-                frequencies[i] = i * sampleRate / padded.Length;
+                frequencies[i] = (i + 1) * sampleRate / padded.Length;
                 // Magnitude is normalised by the bin count.
                 magnitudes[i] = Math.Sqrt(spectrum[i].Re * spectrum[i].Re + spectrum[i].Im * spectrum[i].Im) / spectrum.Length;
             }
@@ -851,7 +851,7 @@ namespace DataViewer
         private void SetT0(int idx)
         {
             double time = Convert.ToDouble(_dataSeiriesDictionary[_currentChannels[0]].X[idx]);
-            CurrentTest.SetT0AtTime(time);
+            CurrentTest.SetT0AtTime(time / 1000d);
             LoadTest(CurrentTest.FileName);
         }
 
@@ -1030,15 +1030,14 @@ namespace DataViewer
         }
 
         /// <summary>
-        /// Fires on row entry; rebuilds the selection from every selected row's Tag.
+        /// Fires on row entry, before the selection moves; selects the entered row's channel by its
+        /// Tag.
         /// </summary>
         private void dgv_Channels_CellEnter(object sender, DataGridViewCellEventArgs e)
         {
             if (dgv_Channels.Rows[e.RowIndex].Tag == null)
                 return;
-            _currentChannels = new List<int>();
-            foreach (DataGridViewRow row in ((DataGridView)sender).SelectedRows)
-                _currentChannels.Add((int)dgv_Channels.Rows[row.Index].Tag);
+            _currentChannels = new List<int>() { (int)dgv_Channels.Rows[e.RowIndex].Tag };
             LoadCurrentChannels();
         }
 

@@ -761,7 +761,12 @@ namespace DataViewer.Classes
         /// <param name="value">The value.</param>
         public void SetAttribute(Fields fields, object value)
         {
-            
+            // Each field but ParentModuleSerialNumber is the property of the same name. The text is
+            // converted to that property's type, so a bad number throws FormatException.
+            var property = GetType().GetProperty(fields.ToString());
+            if (property == null || !property.CanWrite)
+                return;
+            property.SetValue(this, Convert.ChangeType(value, property.PropertyType));
         }
     }
 }

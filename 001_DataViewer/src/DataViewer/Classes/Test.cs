@@ -34,6 +34,10 @@ namespace DataViewer.Classes
             }
             return numChannels;
         }
+        public int NumModules
+        {
+            get { return Modules.Length; }
+        }
         protected bool SetProperty<T>(ref T storage, T value, [CallerMemberName] string propertyName = null)
         {
             if (Equals(storage, value))
