@@ -7,7 +7,7 @@ namespace DataViewer.Host
 {
     /// <summary>
     /// Does what a MAUI platform does for the app, without a screen: a UI thread with its dispatcher,
-    /// the app built by MauiProgram, and its window with a handler on the app's services.
+    /// the file picker, the app built by MauiProgram, and its window with a handler on the app's services.
     /// </summary>
     public class FleetHost
     {
@@ -18,6 +18,7 @@ namespace DataViewer.Host
         public FleetHost()
         {
             DispatcherProvider.SetCurrent(ui);
+            NamedFilePicker.Register();
             Run(() =>
             {
                 MauiApp app = MauiProgram.CreateMauiApp();

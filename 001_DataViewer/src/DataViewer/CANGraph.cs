@@ -500,10 +500,10 @@ namespace DataViewer
                                         for (int i = 1; i < datas.Count; i++)
                                         {
                                             Data curr = datas[i];
-                                            // Only change points are examined, so the state shown
-                                            // is the one of the run that contains the pointer and
-                                            // ends at a change.
-                                            if (curr.RawValue != prev.RawValue)
+                                            // A change point or the last sample ends a run, so the
+                                            // state shown is the one of the run that contains the
+                                            // pointer.
+                                            if (curr.RawValue != prev.RawValue || i == datas.Count - 1)
                                             {
                                                 if (touchTime != null)
                                                 {

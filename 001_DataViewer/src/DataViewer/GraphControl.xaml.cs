@@ -372,10 +372,10 @@ public partial class GraphControl : ContentView
                     pinchRunning = false;
                     currPinchScale *= e.Scale;
 
-                    // On completion the origin X is used directly as a fraction of the span,
-                    // without the plot-width correction used while running. The pan from the
-                    // running phase is not applied to From and To here.
-                    TimeSpan span = (To - From)  * currScaleOrigin.X;
+                    // On completion the origin X is rescaled to the plot width as while running.
+                    // The pan from the running phase is not applied to From and To here.
+                    TimeSpan span = (To - From)  * currScaleOrigin.X /
+                    ((Width - canGraph.LegendWidth - canGraph.ValueWidth) / (Width));
 
                     DateTime newFrom = From + span - span / currPinchScale;
                     DateTime newTo = From + span + (To - From - span) / currPinchScale;

@@ -41,6 +41,12 @@ public partial class SignalsPage : ContentPage
 		tzpTimeZone.SelectedItem = spm.TimeZone;
 
         this.PageModel.PropertyChanged += PageModel_PropertyChanged;
+		// The model fetches from its start, so what it holds before this page listens is handed
+		// on here: the selected signals and their samples to the graph, the positions to the map.
+		gcGraph.Signals = this.PageModel.SelectedSignals;
+		gcGraph.Data = this.PageModel.Data;
+		if (this.PageModel.Locations.Count > 0)
+			PageModel_PropertyChanged(this.PageModel, new System.ComponentModel.PropertyChangedEventArgs("Locations"));
 		gcGraph.SignalClicked += GcGraph_SignalClicked;
 
 		// One-shot timer; the first firing after 10 ms fills the result list while textChanged
@@ -156,6 +162,7 @@ public partial class SignalsPage : ContentPage
 				this.CurrMissionId = p;
 				this.mapView.Pins.Clear();
 				this.mapView.Pins.Add(new Mapsui.UI.Maui.Pin { Position = new Mapsui.UI.Maui.Position(loc.Lat, loc.Lng), Label = PageModel.MarkerTime.ToLongTimeString() });
+				DrawMapElements();
 			} else
 			{
                 this.CurrMissionId = -1;
@@ -236,7 +243,7 @@ public partial class SignalsPage : ContentPage
                         // must all occur in Searchable, ignoring case; for example "speed rear"
                         // matches only signals containing both words. An empty search lists every
                         // signal with a range.
-                        this.cvSignalsResults.ItemsSource = this.signals.FindAll(s => s.MinRawValue < s.MaxRawValue && (String.IsNullOrEmpty(this.searchText) || this.searchText.ToLower().Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(st => s.Searchable.ToLower().Contains(st)).Aggregate((x, y) => x && y)));
+                        this.cvSignalsResults.ItemsSource = this.signals.FindAll(s => s.MinRawValue < s.MaxRawValue && (String.IsNullOrEmpty(this.searchText) || this.searchText.ToLower().Split(' ', StringSplitOptions.RemoveEmptyEntries).All(st => s.Searchable.ToLower().Contains(st))));
                     });
                 } else
 				{
