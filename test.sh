@@ -8,7 +8,7 @@ passed=0; failed=0; skipped=0; status=0
 for project in $(grep -rl --include='*.csproj' Microsoft.NET.Test.Sdk . | sort); do
   log=$(mktemp)
   runner=""; grep -q '<TargetFramework>net48' "$project" && runner="xvfb-run -a"
-  $runner dotnet test "$project" --no-build 2>&1 | tee "$log"
+  $runner dotnet test "$project" --no-build --blame-hang-timeout 10m 2>&1 | tee "$log"
   [ "${PIPESTATUS[0]}" -eq 0 ] || status=1
   line=$(grep -E '(Passed|Failed)! +- ' "$log" | tail -n 1)
   [ -n "$line" ] || { status=1; failed=$((failed + 1)); }

@@ -1,6 +1,4 @@
 using CyvaRex.Data.Format;
-using CyvaRex.Util.AppSettings;
-using CyvaRex.Util.AppSettings.InputBoxes;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;

@@ -454,6 +454,7 @@ namespace CyvaRex.DataViewer
             this.checkBoxContrast.TabIndex = 10;
             this.checkBoxContrast.Text = "Contrast";
             this.checkBoxContrast.UseVisualStyleBackColor = true;
+            this.checkBoxContrast.CheckedChanged += new System.EventHandler(this.checkBoxContrast_CheckedChanged);
             // 
             // scofRead
             // 

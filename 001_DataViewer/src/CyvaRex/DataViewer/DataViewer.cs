@@ -248,6 +248,11 @@ namespace CyvaRex.DataViewer
             ConfigureVisibleLines();
         }
 
+        private void checkBoxContrast_CheckedChanged(object sender, EventArgs e)
+        {
+            ConfigureVisibleLines();
+        }
+
         private void cSVToolStripMenuItem_Click(object sender, EventArgs e)
         {
             SaveCurrentScratchAsCsv();
@@ -740,7 +745,7 @@ namespace CyvaRex.DataViewer
             string markName = SampleName + Path.GetFileNameWithoutExtension(FileName);
 
             /* LEGACY IN-PLACE APP */
-            if (Project.Samples["_ANON"] != null && Project.Samples["_ANON"].Count > 0)
+            if (Project.Samples["_ANON"] != null && Project.Samples["_ANON"].ContainsKey(markName))
             {
                 // Samples that arrive already loaded, such as those from a project, are not read
                 // again.
@@ -926,9 +931,7 @@ namespace CyvaRex.DataViewer
                 ChartLines["Lateral Position"].IsVisible = checkBoxLateralPosition.Checked;
                 ChartLines["Depth"].IsVisible = checkBoxDepth.Checked;
                 ChartLines["SCoF"].IsVisible = checkBoxSCoF.Checked;
-                // Contrast visibility follows the SCoF check box, so both series show and hide
-                // together.
-                ChartLines["Contrast"].IsVisible = checkBoxSCoF.Checked;
+                ChartLines["Contrast"].IsVisible = checkBoxContrast.Checked;
                 zedGraphDataChart.GraphPane.AxisChange(); // Just in case the mins and maxes changed
                 (zedGraphDataChart as Control).Refresh();
             }
@@ -974,6 +977,7 @@ namespace CyvaRex.DataViewer
                     if (listViewMarks.Items.Count > 0)
                     {
                         SelectMark(listViewMarks.Items[0].Text);
+                        return;
                     }
                 }
             }
