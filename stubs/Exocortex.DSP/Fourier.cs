@@ -5,8 +5,7 @@ namespace Exocortex.DSP
 {
     public enum FourierDirection
     {
-        Forward,
-        Backward
+        Forward
     }
 
     public struct Complex
@@ -29,16 +28,11 @@ namespace Exocortex.DSP
     public static class Fourier
     {
         /// <summary>
-        /// Transforms the first length values of data in place; length must be a power of two.
-        /// Forward uses exp(-i...), Backward exp(+i...); neither scales the result.
+        /// Transforms the first length values of data in place (forward, exp(-i...), unscaled);
+        /// length must be a power of two.
         /// </summary>
         public static void FFT(Complex[] data, int length, FourierDirection direction)
         {
-            if (data == null)
-                throw new ArgumentNullException("data");
-            if (length < 1 || (length & (length - 1)) != 0 || length > data.Length)
-                throw new ArgumentOutOfRangeException("length", length, "length must be a power of two no larger than data");
-
             // Bit-reversal permutation.
             for (int i = 1, j = 0; i < length; i++)
             {
@@ -54,10 +48,9 @@ namespace Exocortex.DSP
                 }
             }
 
-            double sign = direction == FourierDirection.Forward ? -1d : 1d;
             for (int size = 2; size <= length; size <<= 1)
             {
-                double angle = sign * 2d * Math.PI / size;
+                double angle = -2d * Math.PI / size;
                 double stepRe = Math.Cos(angle);
                 double stepIm = Math.Sin(angle);
                 for (int start = 0; start < length; start += size)

@@ -1,9 +1,7 @@
 // Stands in for the account sign-in service (https://connected.fleet-services.example/api/account/v1/login/...):
 // signs in the accounts listed in data/accounts.csv and remembers the tokens it issues, in memory.
-using System.Buffers.Text;
 using System.Collections.Concurrent;
 using System.Security.Cryptography;
-using System.Text.Json;
 
 record Account(string Email, string Password, string AccountGUID, string Forename, string Surname);
 
@@ -45,15 +43,7 @@ class AccountService
             return SignIn(account, r.applicationGUID);
         });
         login.MapPut("ralneren", (RalnerenLoginRequest r) =>
-        {
-            if (r == null || string.IsNullOrEmpty(r.ralnerenToken) || string.IsNullOrEmpty(r.applicationGUID) || string.IsNullOrEmpty(r.device))
-                return Fail(1, "ralnerenToken, applicationGUID and device are required");
-            string email = TokenUser(r.ralnerenToken);
-            if (email == null)
-                return Fail(4, "the Ralneren token names no user");
-            Account account = Find(email);
-            return account == null ? Fail(2, "unknown email") : SignIn(account, r.applicationGUID);
-        });
+            Fail(4, "Ralneren tokens cannot be checked here: the identity service's keys are not at hand"));
         login.MapPut("validate", (ValidateRequest r) =>
         {
             if (r == null || string.IsNullOrEmpty(r.authToken) || !sessions.TryGetValue(r.authToken, out Session session))
@@ -76,26 +66,4 @@ class AccountService
     }
 
     static IResult Fail(int result, string message) => Results.Json(new { result, message }, statusCode: 401);
-
-    /// <summary>
-    /// The user a Ralneren JWT names in its payload (preferred_username, upn or email); null if it is
-    /// not such a token. Its signature cannot be checked here, as the identity service's keys are not at hand.
-    /// </summary>
-    static string TokenUser(string jwt)
-    {
-        string[] parts = jwt.Split('.');
-        if (parts.Length != 3)
-            return null;
-        try
-        {
-            using JsonDocument payload = JsonDocument.Parse(Base64Url.DecodeFromChars(parts[1]));
-            foreach (string claim in new[] { "preferred_username", "upn", "email" })
-                if (payload.RootElement.ValueKind == JsonValueKind.Object && payload.RootElement.TryGetProperty(claim, out JsonElement value) && value.ValueKind == JsonValueKind.String)
-                    return value.GetString();
-        }
-        catch (Exception e) when (e is FormatException || e is JsonException)
-        {
-        }
-        return null;
-    }
 }

@@ -72,7 +72,6 @@ class FleetData
             return mission == null ? Results.NotFound() : Results.File(Zip(mission), "application/zip", imei + "_" + datasetId + ".zip");
         });
         api.MapGet("{imei}/canbus", (string imei) => Answer(imei, () => Ranges(imei, DateTime.MinValue, DateTime.MaxValue)));
-        api.MapGet("{imei}/canbus/{from}/{to}", (string imei, DateTime from, DateTime to) => Answer(imei, () => Ranges(imei, from, to)));
         api.MapGet("{imei}/signals/{signalId}/{from}/{to}", (string imei, int signalId, DateTime from, DateTime to) => Answer(imei, () =>
         {
             SignalMinMax signal = signals.Find(s => s.SignalId == signalId);

@@ -19,8 +19,9 @@ namespace DataViewer.Host
                 SetSynchronizationContext(this);
                 foreach (var action in queue.GetConsumingEnumerable())
                 {
+                    // As on a platform, an exception nothing handles ends the app.
                     try { action(); }
-                    catch (Exception e) { Console.Error.WriteLine(e); }
+                    catch (Exception e) { Console.Error.WriteLine(e); Environment.Exit(1); }
                 }
             }) { IsBackground = true, Name = "UI" };
             thread.Start();

@@ -28,8 +28,12 @@ namespace DataViewer.Tests
             Assert.AreEqual(4, Host.Run(() => ((Polyline)map.Drawables[0]).Positions.Count));
             AreSame(first.Multiply(1.2), map.Map.Navigator.Extent);
 
-            // Up to the end of mission 1002.
-            Host.Run(() => Fleet.Find<Entry>(page, "dtpTo").Text = "03/02/2026 10:34:00");
+            // Up to the end of mission 1002, typed key by key.
+            var to = Fleet.Find<Entry>(page, "dtpTo");
+            Host.Run(() => to.Text = "");
+            foreach (char key in "03/02/2026 10:34:00")
+                Host.Run(() => to.Text += key);
+            Assert.AreEqual("03/02/2026 10:34:00", Text(page, "dtpTo"));
             Assert.IsTrue(Host.WaitFor(() => map.Drawables.Count == 2));
             var routes = Host.Run(() => map.Drawables.ToArray());
             AreSame(new MRect([first, routes[1].Feature.Extent]).Multiply(1.2), map.Map.Navigator.Extent);
@@ -132,6 +136,11 @@ namespace DataViewer.Tests
         public void LoadOnTheMissionPageOpensTheFileAndOnTheSignalPageAddsItsSignals()
         {
             var missions = VehicleTests.OpenVehicle("DLK 23-12");
+            // A file that is no signal collection opens nothing.
+            string csv = Path.Combine(Fleet.SaveDir, "speed.csv");
+            File.WriteAllText(csv, "TIME;Vehicle speed;\n");
+            Load(missions, csv);
+            Assert.AreSame(missions, Host.CurrentPage);
             Load(missions, Write("blue.cfd", "SIGNAL=203; EN=Blue light"));
             var loaded = Opened(missions);
             Assert.AreEqual("Signal Selection - DLK 23-12", loaded.Title);
@@ -140,6 +149,7 @@ namespace DataViewer.Tests
 
             Load(loaded, Write("both.cfd", "SIGNAL=101; EN=Vehicle speed", "SIGNAL=203; EN=Blue light"));
             Assert.IsTrue(Host.WaitFor(() => Selected(loaded.PageModel).Length == 2));
+            Load(loaded, csv);
             CollectionAssert.AreEqual(new[] { 203, 101 }, Selected(loaded.PageModel));
             Assert.AreSame(loaded, Host.CurrentPage);
         }

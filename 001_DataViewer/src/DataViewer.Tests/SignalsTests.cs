@@ -78,20 +78,24 @@ namespace DataViewer.Tests
             Assert.AreEqual("03/02/2026 10:31:00", Text(page, "dtpFrom"));
             Assert.AreEqual("03/02/2026 10:33:00", Text(page, "dtpTo"));
 
-            // 110 px to the left: the 120 s range moves 20 s later.
+            // 111 px to the left: the 120 s range moves 20.18 s later.
             var view = View(graph);
             Host.Run(() =>
             {
                 view.StartInteraction([new PointF(440, 100)]);
                 view.DragInteraction([new PointF(440, 100)]);
                 view.DragInteraction([new PointF(400, 100)]);
-                view.EndInteraction([new PointF(330, 100)], true);
+                view.EndInteraction([new PointF(329, 100)], true);
             });
             Assert.AreEqual("03/02/2026 10:31:20", Text(page, "dtpFrom"));
             Assert.AreEqual("03/02/2026 10:33:20", Text(page, "dtpTo"));
+            AreNear(start.AddSeconds(60 + 120 * 111 / 660.0), page.PageModel.From);
 
             UISignal clicked = null;
             graph.SignalClicked += (sender, e) => clicked = e.Signal;
+            Click(graph, 800, 15);
+            Assert.AreEqual("Vehicle speed", clicked?.NameEN);
+            clicked = null;
             Click(graph, 800, 15);
             Assert.AreEqual("Vehicle speed", clicked?.NameEN);
         }

@@ -184,8 +184,13 @@ namespace DataViewer
                 // Read the source stream 
                 var source = await result.OpenReadAsync();
 
+                // A file that is no signal collection opens nothing.
+                var model = await SignalsPageModel.FromStream(source);
+                if (model == null)
+                    return;
+
                 // Create the entry point page instance with the loaded signal collection.
-                var page = new SignalsPage(await SignalsPageModel.FromStream(source));
+                var page = new SignalsPage(model);
 
                 // Open the new page.
                 Navigation.PushAsync(page);

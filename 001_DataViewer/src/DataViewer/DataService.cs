@@ -195,8 +195,8 @@ namespace DataViewer
             List<Data> values = JsonConvert.DeserializeObject<List<Data>>(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
             // Last throws InvalidOperationException when the API returns an empty list.
             Data last = values.Last();
-            Data data = new Data() { DatasetId = last.DatasetId, RawValue = last.RawValue, Start = last.Start, Value = last.Value, Ticks = to.Ticks-last.Start.Ticks };
-            values.Append(data);
+            Data data = new Data() { DatasetId = last.DatasetId, RawValue = last.RawValue, Start = last.Start, Value = last.Value, Ticks = (to.Ticks-last.Start.Ticks) / 10 };
+            values.Add(data);
             return values;
         }
 

@@ -251,8 +251,8 @@ public partial class GraphControl : ContentView
         }
 
         // A click without a drag arrives here with interactionStart still set. The first click
-        // stores a point and hit-tests for a signal. The second click zooms to the range between
-        // the two points.
+        // stores a point and hit-tests for a signal; a click on a signal is not kept. The second
+        // click zooms to the range between the two points.
         if (interactionStart != null)
         {
             if (clickPoint != null)
@@ -292,6 +292,8 @@ public partial class GraphControl : ContentView
 
                     if (sig != null)
                     {
+                        clickPoint = null;
+                        canGraph.SetClickPoint(null);
                         SignalClicked?.Invoke(this, new SignalClickedEventArgs() { Signal = sig });
                     }
                 }

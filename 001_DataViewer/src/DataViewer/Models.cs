@@ -230,17 +230,19 @@ namespace DataViewer
         }
 
         /// <summary>
-        /// Shown in the chosen time zone while From itself stays in UTC. Text that fails to parse
-        /// is ignored and From keeps its old value.
+        /// Shown in the chosen time zone while From itself stays in UTC. Only text in the form
+        /// shown is read; other text, or the text already shown, leaves From as it is.
         /// </summary>
         public string FromDateString
         {
             get => TimeZoneInfo.ConvertTimeFromUtc(From, TimeZone).ToString("G");
             set
             {
+                if (value == FromDateString)
+                    return;
                 try
                 {
-                    From = TimeZoneInfo.ConvertTimeToUtc(DateTime.Parse(value), TimeZone);
+                    From = TimeZoneInfo.ConvertTimeToUtc(DateTime.ParseExact(value, "G", null), TimeZone);
                     validateData = true;
                 }
                 catch(Exception e)
@@ -255,9 +257,11 @@ namespace DataViewer
             get => TimeZoneInfo.ConvertTimeFromUtc(To, TimeZone).ToString("G");
             set
             {
+                if (value == ToDateString)
+                    return;
                 try
                 {
-                    To = TimeZoneInfo.ConvertTimeToUtc(DateTime.Parse(value), TimeZone);
+                    To = TimeZoneInfo.ConvertTimeToUtc(DateTime.ParseExact(value, "G", null), TimeZone);
                     validateData = true;
                 }
                 catch (Exception e)

@@ -369,6 +369,8 @@ public partial class SignalsPage : ContentPage
 		{
 			// Loaded signals are added to the current selection, which is not cleared first.
 			var s = await SignalsPageModel.FromStream(await res.OpenReadAsync());
+			if (s == null)
+				return;
 			foreach (var ss in s.SelectedSignals)
 				this.PageModel.AddSelectedSignal(ss);
 		}
