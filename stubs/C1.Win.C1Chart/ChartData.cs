@@ -27,7 +27,8 @@ namespace C1.Win.C1Chart
 
     public enum CoordinateFocusEnum
     {
-        XandYCoord
+        XandYCoord,
+        XCoord
     }
 
     public enum PlotElementEnum
@@ -206,7 +207,8 @@ namespace C1.Win.C1Chart
         public ChartGroupData ChartData { get; private set; }
 
         /// <summary>
-        /// Finds the point of any series nearest to the pixel (x, y); distance is in pixels.
+        /// Finds the point of any series nearest to the pixel (x, y), or nearest in x alone for
+        /// XCoord; distance is in pixels.
         /// </summary>
         public bool CoordToDataIndex(int x, int y, CoordinateFocusEnum focus, ref int seriesIndex, ref int pointIndex, ref int distance)
         {
@@ -216,7 +218,7 @@ namespace C1.Win.C1Chart
             {
                 int point;
                 double d;
-                if (Nearest(s, x, y, out point, out d) && d < best)
+                if (Nearest(s, x, y, focus == CoordinateFocusEnum.XCoord, out point, out d) && d < best)
                 {
                     best = d;
                     seriesIndex = s;
@@ -235,7 +237,7 @@ namespace C1.Win.C1Chart
         {
             int point;
             double d;
-            if (seriesIndex < 0 || seriesIndex >= ChartData.SeriesList.Count || !Nearest(seriesIndex, x, y, out point, out d))
+            if (seriesIndex < 0 || seriesIndex >= ChartData.SeriesList.Count || !Nearest(seriesIndex, x, y, false, out point, out d))
                 return false;
             pointIndex = point;
             distance = (int)Math.Round(d);
@@ -260,7 +262,7 @@ namespace C1.Win.C1Chart
             return true;
         }
 
-        private bool Nearest(int seriesIndex, int x, int y, out int pointIndex, out double distance)
+        private bool Nearest(int seriesIndex, int x, int y, bool xOnly, out int pointIndex, out double distance)
         {
             ChartDataSeries series = ChartData.SeriesList[seriesIndex];
             pointIndex = -1;
@@ -272,7 +274,7 @@ namespace C1.Win.C1Chart
                 if (!_owner.DataToPixel(series.X.Get(i), series.Y.Get(i), out pixel))
                     continue;
                 double dx = pixel.X - x;
-                double dy = pixel.Y - y;
+                double dy = xOnly ? 0 : pixel.Y - y;
                 double d = Math.Sqrt(dx * dx + dy * dy);
                 if (d < distance)
                 {

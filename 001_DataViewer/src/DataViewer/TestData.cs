@@ -297,10 +297,11 @@ namespace DataViewer
         {
             C1.Win.C1Chart.ChartDataSeries series = _dataSeiriesDictionary[chartIndex];
             double[] samples = (double[])series.Y.CopyDataOut();
-            // Frequency bins use the module's sample rate. The plotted points are spaced more
-            // widely than that after decimation, so the frequency axis is scaled to the module
-            // rate.
-            double sampleRate = double.Parse(CurrentTest.GetChannel(_currentChannels[0]).ParentModule.SampleRateHz);
+            // Frequency bins use the rate of the points transformed: after decimation they are
+            // spaced more widely than the module's samples, so it is their spacing over the time
+            // they span (X, in ms).
+            double[] times = (double[])series.X.CopyDataOut();
+            double sampleRate = (times.Length - 1) / ((times[times.Length - 1] - times[0]) / 1000d);
 
             // Pad to a power of two by mirroring the signal at both ends.
             double[] padded = new double[GetEnclosingPower2(samples.Length)];
@@ -936,12 +937,12 @@ namespace DataViewer
                 int rightIndex = 0;
                 int distance = 0;
                 int seriesIndex = 0;
-                chartData.ChartGroups[0].CoordToDataIndex(_zoomRect.X, _zoomRect.Y + _zoomRect.Height / 2, C1.Win.C1Chart.CoordinateFocusEnum.XandYCoord, ref seriesIndex, ref leftIndex, ref distance);
-                chartData.ChartGroups[0].CoordToDataIndex(_zoomRect.X + _zoomRect.Width, _zoomRect.Y + _zoomRect.Height / 2, C1.Win.C1Chart.CoordinateFocusEnum.XandYCoord, ref seriesIndex, ref rightIndex, ref distance);
-                _inMouseDrag = false;
+                chartData.ChartGroups[0].CoordToDataIndex(_zoomRect.X, _zoomRect.Y + _zoomRect.Height / 2, C1.Win.C1Chart.CoordinateFocusEnum.XCoord, ref seriesIndex, ref leftIndex, ref distance);
+                chartData.ChartGroups[0].CoordToDataIndex(_zoomRect.X + _zoomRect.Width, _zoomRect.Y + _zoomRect.Height / 2, C1.Win.C1Chart.CoordinateFocusEnum.XCoord, ref seriesIndex, ref rightIndex, ref distance);
                 _zoomRect = Rectangle.Empty;
                 ZoomToIndices(leftIndex, rightIndex);
             }
+            _inMouseDrag = false;
             if (_bSettingT0)
             {
                 _bSettingT0 = false;

@@ -77,6 +77,9 @@ namespace UnitTestProject1
                 Assert.AreEqual("Ch" + (copy - 3) + "COPY" + (copy + 1), channel.ChannelDescriptionString);
                 CollectionAssert.AreEqual(File.ReadAllBytes(test.GetChannel(copy - 3).FileName), File.ReadAllBytes(channel.FileName));
             }
+            test.SetT0AtTime(-0.005);
+            Assert.AreEqual("DM2COPY4", test.GetChannel(5).GetAllAttributes()[0]);
+            Assert.AreEqual(50UL, Read(test.GetChannel(5).FileName).TriggerSampleNumbers[0]);
 
             XmlDocument document = new XmlDocument();
             document.LoadXml(test.Modules[3].ToXmlString());
@@ -104,6 +107,8 @@ namespace UnitTestProject1
                 CollectionAssert.AreEqual(header.GetAllAttributes(), ((ChannelHeader)new XmlSerializer(typeof(ChannelHeader)).Deserialize(stream)).GetAllAttributes());
             byte[] written = File.ReadAllBytes(bin);
             Assert.AreEqual(4 + 6, written.Length);
+            List<byte> zeroedChecksum = new byte[4].Concat(written.Skip(4)).ToList();
+            Assert.AreEqual(new PrivateType(typeof(ChannelHeader)).InvokeStatic("GetCRCFromBytes", zeroedChecksum), BitConverter.ToUInt32(written, 0));
             CollectionAssert.AreEqual(samples, Enumerable.Range(0, 3).Select(i => BitConverter.ToInt16(written, 4 + 2 * i)).ToArray());
         }
 

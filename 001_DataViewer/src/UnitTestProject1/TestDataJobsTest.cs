@@ -140,7 +140,9 @@ namespace UnitTestProject1
         [TestMethod]
         public void EnteringRowPlotsChannelAndHoverShowsTimeAndValue()
         {
-            Load(DtsFiles.WriteTest(_folder, 4, new[] { 2, 1 }, ch => DtsFiles.Ramp(200, ch * 1000)));
+            // Channel 3: a 500 Hz sine of 6000 samples, more than the plot's 2500 points.
+            Load(DtsFiles.WriteTest(_folder, 4, new[] { 2, 1, 1 }, ch => ch < 3 ? DtsFiles.Ramp(200, ch * 1000)
+                : Enumerable.Range(0, 6000).Select(i => (short)(1000 * Math.Sin(2 * Math.PI * i / 20))).ToArray()));
             DataGridView channels = Field<DataGridView>("dgv_Channels");
 
             Act(() => channels.CurrentCell = channels.Rows[2].Cells[0]);
@@ -149,21 +151,32 @@ namespace UnitTestProject1
             Mouse("chart_MouseMove", PixelOf(150));
             Assert.AreEqual("Time(ms): 5", Field<Label>("lbl_X").Text);
             Assert.AreEqual("g: 430", Field<Label>("lbl_Y").Text);
+
+            Act(() => channels.CurrentCell = channels.Rows[3].Cells[0]);
+            ChartDataSeries spectrum = Field<ChartDataSeries>("_ffTdata");
+            double[] magnitudes = (double[])spectrum.Y.CopyDataOut();
+            Assert.AreEqual(500d, (double)spectrum.X[Array.IndexOf(magnitudes, magnitudes.Max())], 5d);
         }
 
         [TestMethod]
         public void DraggedBoxZoomsAtFullDetailAndAnyKeyFitsTheRecord()
         {
-            Load(DtsFiles.WriteTest(_folder, 4, new[] { 1 }, ch => new short[60000]));
+            Load(DtsFiles.WriteTest(_folder, 4, new[] { 1 }, ch => Enumerable.Range(0, 60000).Select(i => (short)(i / 2)).ToArray()));
             double[] full = (double[])Series.X.CopyDataOut();
             Assert.AreEqual(2500, full.Length);
             Point left = PixelOf(500), right = PixelOf(1500);
+            double onePixel = (full[2499] - full[0]) / Field<C1Chart>("chartData").Width;
+
+            // A plain click starts no box: the pointer then reads out again.
+            Mouse("chart_MouseDown", left, MouseButtons.Left);
+            Mouse("chart_MouseUp", left, MouseButtons.Left);
+            Mouse("chart_MouseMove", right);
+            Assert.AreEqual(full[1500], double.Parse(Field<Label>("lbl_X").Text.Substring("Time(ms): ".Length)), onePixel);
 
             Mouse("chart_MouseDown", left, MouseButtons.Left);
             Mouse("chart_MouseMove", right, MouseButtons.Left);
             Mouse("chart_MouseUp", right, MouseButtons.Left);
 
-            double onePixel = (full[2499] - full[0]) / Field<C1Chart>("chartData").Width;
             Assert.AreEqual(full[500], Field<double>("_startTime"), onePixel);
             Assert.AreEqual(full[1500], Field<double>("_endTime"), onePixel);
             List<Tuple<double, short>> read = Field<List<Tuple<double, short>>>("_rawData");

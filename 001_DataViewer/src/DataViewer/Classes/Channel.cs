@@ -138,8 +138,10 @@ namespace DataViewer.Classes
         /// </summary>
         /// <param name="c">The channel.</param>
         /// <param name="fileNumber">The file number.</param>
-        public Channel(Channel c, int fileNumber)
+        /// <param name="parentModule">The module the copy is added to.</param>
+        public Channel(Channel c, int fileNumber, Module parentModule)
         {
+            _parentModule = parentModule;
             // The file name must have a number as its second-to-last dot-separated part. For
             // example, "run.3.chn" with fileNumber 7 becomes "run.7.chn". If that part is not an
             // integer, int.Parse throws FormatException and no copy is made.
@@ -169,6 +171,8 @@ namespace DataViewer.Classes
             // File.Copy without overwrite throws if the target file already exists, so fileNumber
             // must not already be in use for this channel.
             File.Copy(c.FileName, FileName);
+            using (Stream stream = File.OpenRead(FileName))
+                ChannelHeader = new ChannelHeader(stream, new BinaryReader(stream));
 
             ChannelType = c.ChannelType;
             Number = c.Number;
@@ -657,8 +661,6 @@ namespace DataViewer.Classes
             switch (field)
             {
                 case Fields.ParentModuleSerialNumber:
-                    // _parentModule is assigned only by the XML constructor. For a channel built
-                    // by the copy constructor, this line dereferences a null reference.
                     return _parentModule.SerialNumber;
                 case Fields.FileName:
                     return FileName;

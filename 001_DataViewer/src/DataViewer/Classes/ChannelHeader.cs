@@ -455,15 +455,16 @@ namespace DataViewer.Classes
 
         /// <summary>
         /// Writes a 4-byte checksum followed by the data from ch.Offset to the end of the source
-        /// file. The checksum is computed over the zero-filled buffer before the data is copied in.
+        /// file. The checksum is computed over the buffer once the data is copied in, its own four
+        /// bytes still zero.
         /// </summary>
         public void WriteBin(string file, ChannelHeader ch)
         {
             var data = File.ReadAllBytes(ch.FileNamePath);
             var newFileAsBytes = new byte[data.Length - (int) ch.Offset + 4];
+            Array.Copy(data, (int) ch.Offset, newFileAsBytes, 4, newFileAsBytes.Length - 4);
             var crcAsBytes = GetCRCFromBytes(newFileAsBytes.ToList());
             Array.Copy(BitConverter.GetBytes(crcAsBytes), 0, newFileAsBytes, 0, 4);
-            Array.Copy(data, (int) ch.Offset, newFileAsBytes, 4, newFileAsBytes.Length - 4);
             File.WriteAllBytes(file, newFileAsBytes);
         }
 

@@ -127,7 +127,7 @@ namespace DataViewer.Classes
                 // Set up new data channels
                 foreach (Channel ch in mod.Channels)
                 {
-                    _dupMods.Add(new Channel(ch, LastFileNumber + 1 + sweepOffset));
+                    _dupMods.Add(new Channel(ch, LastFileNumber + 1 + sweepOffset, newMod));
                     sweepOffset++;
                 }
 
