@@ -180,8 +180,11 @@ namespace CyvaRex.Tests
 
             string unknown = Temp("unknown.txt");
             File.WriteAllText(unknown, "Scratch9\n1,2,3,4,5\n");
-            List<string> said = Answer(() => Click("scratchDataFileToolStripMenuItem"), Choose(unknown), Dismiss);
+            string bad = Temp("bad.csv");
+            File.WriteAllText(bad, "Scratch3\n1,2,3,4,5\nx.5,1,0,0,0\n");
+            List<string> said = Answer(() => Click("scratchDataFileToolStripMenuItem"), Choose(unknown, bad), Dismiss, Dismiss);
             StringAssert.StartsWith(said[1], "The file format could not be recognized.");
+            Assert.AreEqual("There was an error opening the file.", said[2]);
             Assert.AreEqual(4, Marks.Items.Count);
         }
 

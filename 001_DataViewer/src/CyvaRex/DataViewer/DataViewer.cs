@@ -861,6 +861,7 @@ namespace CyvaRex.DataViewer
                 }
                 catch (Exception)
                 {
+                    Project.Samples["_ANON"].Remove(Path.GetFileNameWithoutExtension(FileName));
                     MessageBox.Show("There was an error opening the file.",
                         "Error opening file",
                         MessageBoxButtons.OK,
