@@ -257,6 +257,10 @@ namespace CyvaRex.Tests
             string[] record = lines[1 + 35].Split(',');
             CollectionAssert.AreEqual(new[] { "35", "5" }, record.Take(2).ToArray());
             Assert.AreEqual(double.Parse(sample[0]), double.Parse(record[2]));
+
+            // With no mark left there is nothing to export: no dialog.
+            Click("closeAllToolStripMenuItem1");
+            Answer(() => Click("cSVToolStripMenuItem"));
         }
 
         [TestMethod]

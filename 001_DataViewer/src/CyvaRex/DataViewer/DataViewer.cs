@@ -430,7 +430,7 @@ namespace CyvaRex.DataViewer
                 lock (Project)
                 {
                     _CurrentMark = value;
-                    _MarkSelected = true;
+                    _MarkSelected = value != null;
                 }
             }
         }
