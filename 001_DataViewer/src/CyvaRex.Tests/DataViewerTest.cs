@@ -338,6 +338,13 @@ namespace CyvaRex.Tests
                     Assert.AreEqual((4 + mm) * shown.Width / 18, column, 2);
                 }
             }
+
+            // A closed window offers its image to no other mark.
+            Shown<AcquireImage>().Close();
+            OpenFiles(Sample("scratch3.csv"));
+            Select("kato");
+            Select("scratch3");
+            Assert.IsFalse(Get<TestProject>("Project").MarkSampleImages.ContainsKey("scratch3"));
         }
 
         [TestMethod]

@@ -292,8 +292,9 @@ namespace CyvaRex.DataViewer
             var ai = new AcquireImage(Project.Samples["_ANON"][CurrentMark], ci);
             ai.MarkRegionSelected += Ai_MarkRegionSelected;
             ai.SourceImageAcquired += Ai_SourceImageAcquired;
-            // The acquisition window is told of later mark changes through MarkChosen.
+            // The acquisition window is told of later mark changes through MarkChosen while open.
             MarkChosen += ai.MarkChosen;
+            ai.FormClosed += (s, a) => MarkChosen -= ai.MarkChosen;
             ai.Show();
         }
 
