@@ -361,7 +361,7 @@ namespace CyvaRex.Tests
             Click("closeToolStripMenuItem");
             CollectionAssert.AreEqual(new[] { "scratch3" }, MarkNames);
 
-            Click("closeAllToolStripMenuItem1");
+            Click("closeAllToolStripMenuItem");
             Assert.AreEqual(0, Marks.Items.Count);
             Assert.AreEqual(0, Pane.CurveList.Count);
             Assert.IsFalse(Get<ToolStripMenuItem>("smoothingToolStripMenuItem").Enabled);

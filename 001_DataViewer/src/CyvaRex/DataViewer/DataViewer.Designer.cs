@@ -615,6 +615,7 @@ namespace CyvaRex.DataViewer
             this.closeAllToolStripMenuItem.Name = "closeAllToolStripMenuItem";
             this.closeAllToolStripMenuItem.Size = new System.Drawing.Size(152, 22);
             this.closeAllToolStripMenuItem.Text = "Close All";
+            this.closeAllToolStripMenuItem.Click += new System.EventHandler(this.closeAllToolStripMenuItem1_Click);
             // 
             // closeAllToolStripMenuItem1
             // 
