@@ -50,7 +50,9 @@ namespace CyvaRex.Tests
             Assert.AreEqual(0.2, data.CalculateScofStdDev(0.4), 1e-9);
 
             // Without a velocity, 10 records a mm, as the viewer reads them.
-            Assert.AreEqual(0.2, Read<Scratch3>("Scratch3\nSampleRateHz=500\n" + records).Data[3].Raw.Virtual.LateralPositionMm, 1e-9);
+            Scratch3 stationary = Read<Scratch3>("Scratch3\nSampleRateHz=500\n" + records);
+            Assert.AreEqual(10, stationary.Parameters.PointsPerMm);
+            Assert.AreEqual(0.2, stationary.Data[3].Raw.Virtual.LateralPositionMm, 1e-9);
 
             Scratch3 unloaded = Read<Scratch3>("Scratch3\nVelocityMmPerS=100\nSampleRateHz=500\n0,1,0,0,0\n0,2,0,0,0\n");
             Assert.IsFalse(unloaded.ScratchFound);

@@ -18,7 +18,7 @@ namespace CyvaRex.Data.Format
         /// <summary>The mark's name.</summary>
         public string Name { get; set; }
         public double VelocityMmPerS { get; set; }
-        /// <summary>Records per mm of scratch: the sample rate over the velocity.</summary>
+        /// <summary>Records per mm of scratch: the sample rate over the velocity, 10 where the velocity is not positive.</summary>
         public double PointsPerMm { get; set; }
         public MarkGeometry Mark { get; set; } = new MarkGeometry();
     }
@@ -96,7 +96,7 @@ namespace CyvaRex.Data.Format
                 record.Raw.Virtual.Contrast = values[4];
                 Data.Add(record);
             }
-            Parameters.PointsPerMm = sampleRateHz / Parameters.VelocityMmPerS;
+            Parameters.PointsPerMm = (Parameters.VelocityMmPerS > 0) ? sampleRateHz / Parameters.VelocityMmPerS : DefaultPointsPerMm;
             Derive();
             DiskPath = FileName;
             DataLoaded = true;
