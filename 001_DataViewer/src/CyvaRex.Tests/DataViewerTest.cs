@@ -180,8 +180,11 @@ namespace CyvaRex.Tests
 
             string unknown = Temp("unknown.txt");
             File.WriteAllText(unknown, "Scratch9\n1,2,3,4,5\n");
-            List<string> said = Answer(() => Click("scratchDataFileToolStripMenuItem"), Choose(unknown), Dismiss);
+            string bad = Temp("bad.csv");
+            File.WriteAllText(bad, "Scratch3\n1,2,3,4,5\nx.5,1,0,0,0\n");
+            List<string> said = Answer(() => Click("scratchDataFileToolStripMenuItem"), Choose(unknown, bad), Dismiss, Dismiss);
             StringAssert.StartsWith(said[1], "The file format could not be recognized.");
+            Assert.AreEqual("There was an error opening the file.", said[2]);
             Assert.AreEqual(4, Marks.Items.Count);
         }
 
@@ -254,6 +257,10 @@ namespace CyvaRex.Tests
             string[] record = lines[1 + 35].Split(',');
             CollectionAssert.AreEqual(new[] { "35", "5" }, record.Take(2).ToArray());
             Assert.AreEqual(double.Parse(sample[0]), double.Parse(record[2]));
+
+            // With no mark left there is nothing to export: no dialog.
+            Click("closeAllToolStripMenuItem1");
+            Answer(() => Click("cSVToolStripMenuItem"));
         }
 
         [TestMethod]
@@ -331,6 +338,13 @@ namespace CyvaRex.Tests
                     Assert.AreEqual((4 + mm) * shown.Width / 18, column, 2);
                 }
             }
+
+            // A closed window offers its image to no other mark.
+            Shown<AcquireImage>().Close();
+            OpenFiles(Sample("scratch3.csv"));
+            Select("kato");
+            Select("scratch3");
+            Assert.IsFalse(Get<TestProject>("Project").MarkSampleImages.ContainsKey("scratch3"));
         }
 
         [TestMethod]
@@ -347,7 +361,7 @@ namespace CyvaRex.Tests
             Click("closeToolStripMenuItem");
             CollectionAssert.AreEqual(new[] { "scratch3" }, MarkNames);
 
-            Click("closeAllToolStripMenuItem1");
+            Click("closeAllToolStripMenuItem");
             Assert.AreEqual(0, Marks.Items.Count);
             Assert.AreEqual(0, Pane.CurveList.Count);
             Assert.IsFalse(Get<ToolStripMenuItem>("smoothingToolStripMenuItem").Enabled);

@@ -292,8 +292,9 @@ namespace CyvaRex.DataViewer
             var ai = new AcquireImage(Project.Samples["_ANON"][CurrentMark], ci);
             ai.MarkRegionSelected += Ai_MarkRegionSelected;
             ai.SourceImageAcquired += Ai_SourceImageAcquired;
-            // The acquisition window is told of later mark changes through MarkChosen.
+            // The acquisition window is told of later mark changes through MarkChosen while open.
             MarkChosen += ai.MarkChosen;
+            ai.FormClosed += (s, a) => MarkChosen -= ai.MarkChosen;
             ai.Show();
         }
 
@@ -430,7 +431,7 @@ namespace CyvaRex.DataViewer
                 lock (Project)
                 {
                     _CurrentMark = value;
-                    _MarkSelected = true;
+                    _MarkSelected = value != null;
                 }
             }
         }
@@ -861,6 +862,7 @@ namespace CyvaRex.DataViewer
                 }
                 catch (Exception)
                 {
+                    Project.Samples["_ANON"].Remove(Path.GetFileNameWithoutExtension(FileName));
                     MessageBox.Show("There was an error opening the file.",
                         "Error opening file",
                         MessageBoxButtons.OK,
