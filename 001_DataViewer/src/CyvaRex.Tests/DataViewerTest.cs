@@ -360,7 +360,13 @@ namespace CyvaRex.Tests
             Select("scratch5");
             Click("closeToolStripMenuItem");
             CollectionAssert.AreEqual(new[] { "scratch3" }, MarkNames);
+            // The last mark closed on its own leaves nothing to export: no dialog.
+            Select("scratch3");
+            Click("closeToolStripMenuItem");
+            Assert.AreEqual(0, Marks.Items.Count);
+            Answer(() => Click("cSVToolStripMenuItem"));
 
+            OpenFiles(Sample("scratch3.csv"));
             Click("closeAllToolStripMenuItem");
             Assert.AreEqual(0, Marks.Items.Count);
             Assert.AreEqual(0, Pane.CurveList.Count);

@@ -1070,6 +1070,7 @@ namespace CyvaRex.DataViewer
             else
             {
                 // With no samples left, mark tools are disabled and the chart is emptied.
+                CurrentMark = null;
                 EnableMarkActions(false);
 
                 ChartLines.Clear();
