@@ -131,10 +131,9 @@ namespace AuthenticationLib
                 device = device
             };
             
-            // ASCII encoding turns non-ASCII characters in email or password into '?'. Writing
-            // happens outside the try, so connection errors here propagate to the caller instead
-            // of setting LastError.
-            var requestStream = new StreamWriter(request.GetRequestStream(), Encoding.ASCII);
+            // Written as UTF-8 without a byte order mark. Writing happens outside the try, so
+            // connection errors here propagate to the caller instead of setting LastError.
+            var requestStream = new StreamWriter(request.GetRequestStream(), new UTF8Encoding(false));
             requestStream.Write(JsonConvert.SerializeObject(data));
             requestStream.Close();
 
@@ -142,7 +141,9 @@ namespace AuthenticationLib
             {
                 // GetResponse throws WebException for error statuses, which routes server errors
                 // to the catch below.
-                string response = new StreamReader(request.GetResponse().GetResponseStream()).ReadToEnd();
+                string response;
+                using (var webResponse = request.GetResponse())
+                    response = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
                 loginData = JsonConvert.DeserializeObject<LoginResponseData>(response);
             }
             catch (WebException e)
@@ -150,14 +151,14 @@ namespace AuthenticationLib
                 Console.WriteLine(e.Message);
                 try
                 {
-                    // e.Response is null when no response arrived (DNS, timeout); the resulting
-                    // exception lands in the inner catch, so LastError still gets a message.
+                    // e.Response is null when no response arrived (DNS, timeout); LastError then
+                    // gets the WebException's own message.
                     LoginErrorData error = JsonConvert.DeserializeObject<LoginErrorData>(new StreamReader(e.Response.GetResponseStream()).ReadToEnd());
                     LastError = error.message;
                 }
                 catch (Exception error)
                 {
-                    LastError = error.Message;
+                    LastError = e.Response == null ? e.Message : error.Message;
                 }
             }
 
@@ -185,13 +186,15 @@ namespace AuthenticationLib
                 
                 // Unlike the email path, failures while writing are caught by the outer handler
                 // and stored in LastError.
-                var requestStream = new StreamWriter(request.GetRequestStream(), Encoding.ASCII);
+                var requestStream = new StreamWriter(request.GetRequestStream(), new UTF8Encoding(false));
                 requestStream.Write(JsonConvert.SerializeObject(data));
                 requestStream.Close();
 
                 try
                 {
-                    string response = new StreamReader(request.GetResponse().GetResponseStream()).ReadToEnd();
+                    string response;
+                    using (var webResponse = request.GetResponse())
+                        response = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
                     loginData = JsonConvert.DeserializeObject<LoginResponseData>(response);
                 }
                 catch (WebException e)
@@ -204,7 +207,7 @@ namespace AuthenticationLib
                     }
                     catch (Exception error)
                     {
-                        LastError = error.Message;
+                        LastError = e.Response == null ? e.Message : error.Message;
                     }
                 }
             }

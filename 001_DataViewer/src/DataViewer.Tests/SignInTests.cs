@@ -52,6 +52,7 @@ namespace DataViewer.Tests
         {
             Fleet.SignedIn();
             var auth = LoginPage.auth;
+            Assert.IsTrue(await auth.AuthenticateEmail("jörg.weiß@fleet.example", "Löschzug-7"), auth.LastError);
             Assert.IsTrue(await auth.AuthenticateEmail(Fleet.Email, Fleet.Password));
             var verified = await auth.VerifyToken(auth.LoginData.authToken);
             Assert.AreEqual(auth.LoginData.accountGUID, verified.accountGUID);
