@@ -98,7 +98,10 @@ namespace DataViewer
                         Dispatcher.Dispatch(() => cvVehicleResults.ItemsSource = new Vehicle[0]);
                     }
                 }
-                catch (Exception ex) { }
+                catch (Exception ex)
+                {
+                    Dispatcher.Dispatch(() => cvVehicleResults.ItemsSource = new Vehicle[0]);
+                }
             }
         }
 

@@ -760,22 +760,25 @@ namespace DataViewer
 
             // The value scale is drawn only for the foreground signal, and before the curves so
             // the grid lies underneath them.
-            if (foregroundSignal != null)
+            lock (data)
             {
-                if (graphScale == SCALES.global)
+                if (foregroundSignal != null)
                 {
-                    double maxValue = double.MinValue;
-                    double minValue = double.MaxValue;
-                    foreach (UISignal signal in signals) //Calculate min and max value
+                    if (graphScale == SCALES.global)
                     {
-                        maxValue = Math.Max(maxValue, signal.MaxRawValue);
-                        minValue = Math.Min(minValue, signal.MinRawValue);
+                        double maxValue = double.MinValue;
+                        double minValue = double.MaxValue;
+                        foreach (UISignal signal in signals) //Calculate min and max value
+                        {
+                            maxValue = Math.Max(maxValue, signal.MaxRawValue);
+                            minValue = Math.Min(minValue, signal.MinRawValue);
+                        }
+                        DrawScale(canvas, dirtyRect, pixelPerTick, foregroundSignal, minValue, maxValue);
                     }
-                    DrawScale(canvas, dirtyRect, pixelPerTick, foregroundSignal, minValue, maxValue);
-                }
-                else
-                {
-                    DrawScale(canvas, dirtyRect, pixelPerTick, foregroundSignal, foregroundSignal.MinRawValue, foregroundSignal.MaxRawValue);
+                    else
+                    {
+                        DrawScale(canvas, dirtyRect, pixelPerTick, foregroundSignal, foregroundSignal.MinRawValue, foregroundSignal.MaxRawValue);
+                    }
                 }
             }
 

@@ -147,7 +147,7 @@ namespace DataViewer
 
         public async static Task<List<Vehicle>> GetVehicles(string query)
         {
-            var content = (await client.GetAsync("vehicle?q=" + query)).Content;
+            var content = (await client.GetAsync("vehicle?q=" + Uri.EscapeDataString(query ?? ""))).Content;
             var json = await content.ReadAsStringAsync();
             return JsonConvert.DeserializeObject<List<Vehicle>>(json);
         }

@@ -142,7 +142,7 @@ public partial class SelectionPage : ContentPage
         {
             Mission mission = button.BindingContext as Mission;
             aiDownloading.IsRunning = true;
-            var stream = await DataService.GetRawData(SelectedVehicle.Imei, mission.DataSetId);
+            using var stream = await DataService.GetRawData(SelectedVehicle.Imei, mission.DataSetId);
             aiDownloading.IsRunning = false;
             // The "s" format gives a sortable local timestamp with colons, used as-is in the
             // suggested file name.
