@@ -57,6 +57,17 @@ namespace UnitTestProject1
             Assert.IsFalse(File.Exists(chn + ".bak"));
             CollectionAssert.AreEqual(original.Take(132).ToArray(), File.ReadAllBytes(Path.Combine(_folder, "run.1.cbk")));
             CollectionAssert.AreEqual(original.Skip(132).ToArray(), File.ReadAllBytes(chn).Skip(132).ToArray());
+
+            // A stored EU length other than 17: the EU text still takes 16 bytes, the checksum 128.
+            byte[] shortEu = File.ReadAllBytes(chn);
+            shortEu[94] = 3;
+            File.WriteAllBytes(chn, shortEu);
+            header = Read(chn);
+            using (FileStream stream = File.OpenWrite(chn))
+                header.SetTriggerSampleNumber(60, stream, new BinaryWriter(stream));
+            header = Read(chn);
+            Assert.AreEqual("60|ISO-CODE/01     ", header.TriggerSampleNumbers[0] + "|" + header.ISOCode);
+            Assert.AreEqual(header.GetCRCV1(), header.CRC32);
         }
 
         [TestMethod]

@@ -298,9 +298,9 @@ namespace DataViewer.Classes
             {
                 stream.Seek(42, SeekOrigin.Begin);
                 writer.Write(value);
-                // Version 1 checksum position depends on EUFieldLength. For example, EUFieldLength
-                // 5 gives 8 + 4 + 104 = 116.
-                stream.Seek((8 + Convert.ToInt64(EUFieldLength - 1) + 104), SeekOrigin.Begin); 
+                // Version 1 checksum follows the 16-byte EU and ISO texts, whatever EUFieldLength
+                // says: 96 + 16 + 16 = 128.
+                stream.Seek(128, SeekOrigin.Begin);
                 writer.Write(GetCRCV1());
             }
             else if (Version == 4) //Version 4X
