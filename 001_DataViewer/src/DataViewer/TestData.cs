@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -179,14 +180,15 @@ namespace DataViewer
                 }
 
                 // Missing or unparsable channel settings fall back to defaults: proportional to
-                // excitation, not inverted, initial EU 0, excitation 5 V.
+                // excitation, not inverted, initial EU 0, excitation 5 V. Numbers are dotted
+                // decimals whatever the machine's culture.
                 if (!bool.TryParse(channel.ProportionalToExcitation, out _bProportional))
                     _bProportional = true;
                 if (!bool.TryParse(channel.IsInverted, out _bInvert))
                     _bInvert = false;
-                if (!double.TryParse(channel.InitialEu, out _initialEU))
+                if (!double.TryParse(channel.InitialEu, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _initialEU))
                     _initialEU = 0d;
-                if (!double.TryParse(channel.FactoryExcitationVoltage, out _excitation))
+                if (!double.TryParse(channel.FactoryExcitationVoltage, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _excitation))
                     _excitation = 5d;
 
                 // Each sample is two bytes, so the first sample lies at header offset plus 2 *

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using C1.Win.C1Chart;
 using DataViewer;
@@ -208,12 +210,26 @@ namespace UnitTestProject1
         public void ChannelEuScalerReplacesHeaderScaleFactors()
         {
             string dts = DtsFiles.WriteTest(_folder, 4, new[] { 1 }, ch => DtsFiles.Ramp(200, 50),
-                ch => "UseEUScaler=\"True\" ScaleFactorEU=\"0.5\" ProportionalToExcitation=\"False\"");
+                ch => "UseEUScaler=\"True\" ScaleFactorEU=\"0.5\" ProportionalToExcitation=\"False\" InitialEu=\"0.25\"");
             DtsFiles.WriteChn(Path.Combine(_folder, "run.1.chn"), 4, DtsFiles.Ramp(200, 50), zero: 10, scaleMv: 3);
 
             Load(dts);
 
-            Assert.AreEqual((50 - 10) * 0.5, Y[0]);
+            Assert.AreEqual((50 - 10) * 0.5 + 0.25, Y[0]);
+
+            // The same file where the decimal separator is a comma.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+                Load(dts);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                CultureInfo.DefaultThreadCurrentCulture = null;
+            }
+            Assert.AreEqual((50 - 10) * 0.5 + 0.25, Y[0]);
         }
 
         private void SetT0At(int point)

@@ -73,11 +73,11 @@ namespace DataViewer.Classes
                 UseEUScaler = bool.Parse(useEuScaler);
             }
             var scaleFactorEu = node.GetAttribute("ScaleFactorEU");
-            // A missing ScaleFactorEU attribute leaves the value at 0. double.Parse uses the
-            // current culture's decimal separator.
+            // A missing ScaleFactorEU attribute leaves the value at 0. The file writes a dotted
+            // decimal whatever the machine's culture.
             if (!string.IsNullOrEmpty(scaleFactorEu))
             {
-                ScaleFactorEU = double.Parse(scaleFactorEu);
+                ScaleFactorEU = double.Parse(scaleFactorEu, System.Globalization.CultureInfo.InvariantCulture);
             }
             // The constructor opens the channel file, so the file must already exist. The header
             // is read once here and is not reread after later writes.
