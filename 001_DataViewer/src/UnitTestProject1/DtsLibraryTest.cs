@@ -73,7 +73,7 @@ namespace UnitTestProject1
         [TestMethod]
         public void DuplicateModulesCopiesChannelFilesUnderNextNumbersAndWritesXml()
         {
-            Load(DtsFiles.WriteTest(_folder, 4, new[] { 1, 2 }, ch => DtsFiles.Ramp(20, ch)));
+            Load(DtsFiles.WriteTest(_folder, 4, new[] { 1, 2 }, ch => DtsFiles.Ramp(20, ch), ch => "UseEUScaler=\"True\" ScaleFactorEU=\"2\""));
             Test test = _viewer.CurrentTest;
             test.LastFileNumber = 3;
 
@@ -87,6 +87,7 @@ namespace UnitTestProject1
                 Assert.AreEqual(Path.Combine(_folder, "run." + (copy + 1) + ".chn"), channel.FileName);
                 Assert.AreEqual("Ch" + (copy - 3) + "COPY" + (copy + 1), channel.ChannelDescriptionString);
                 CollectionAssert.AreEqual(File.ReadAllBytes(test.GetChannel(copy - 3).FileName), File.ReadAllBytes(channel.FileName));
+                Assert.AreEqual("ISOCODE01|True|2", channel.ISOCode + "|" + channel.UseEUScaler + "|" + channel.ScaleFactorEU);
             }
             test.SetT0AtTime(-0.005);
             Assert.AreEqual("DM2COPY4", test.GetChannel(5).GetAllAttributes()[0]);

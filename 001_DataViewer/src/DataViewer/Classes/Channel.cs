@@ -231,6 +231,9 @@ namespace DataViewer.Classes
             TargetShuntDeflectionMv = c.TargetShuntDeflectionMv;
             MeasuredExcitationVoltage = c.MeasuredExcitationVoltage;
             FactoryExcitationVoltage = c.FactoryExcitationVoltage;
+            ISOCode = c.ISOCode;
+            UseEUScaler = c.UseEUScaler;
+            ScaleFactorEU = c.ScaleFactorEU;
         }
         /// <summary>
         /// To the channel information xml string.
