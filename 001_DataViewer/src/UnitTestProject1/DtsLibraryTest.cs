@@ -73,9 +73,10 @@ namespace UnitTestProject1
         [TestMethod]
         public void DuplicateModulesCopiesChannelFilesUnderNextNumbersAndWritesXml()
         {
-            Load(DtsFiles.WriteTest(_folder, 4, new[] { 1, 2 }, ch => DtsFiles.Ramp(20, ch), ch => "UseEUScaler=\"True\" ScaleFactorEU=\"2\""));
+            Load(DtsFiles.WriteTest(_folder, 4, new[] { 1, 2 }, ch => DtsFiles.Ramp(20, ch), ch => "UseEUScaler=\"True\" ScaleFactorEU=\"2\" Description=\"Belt &amp; &quot;buckle&quot; &lt;left&gt;\""));
             Test test = _viewer.CurrentTest;
             test.LastFileNumber = 3;
+            test.Modules[1].InlineSerializedData = "<Data Note=\"a & b\" />";
 
             test.DuplicateModules();
 
@@ -97,10 +98,11 @@ namespace UnitTestProject1
             document.LoadXml(test.Modules[3].ToXmlString());
             Module module = new Module(document.DocumentElement);
             Assert.AreEqual("DM2COPY4|10000|2", module.SerialNumber + "|" + module.SampleRateHz + "|" + module.NumberOfChannels);
+            Assert.AreEqual("<Data Note=\"a & b\" />", module.InlineSerializedData);
             XmlNodeList channels = document.SelectNodes("/Module/Channels/AnalogInputChanel");
             Assert.AreEqual(2, channels.Count);
             Channel rebuilt = new Channel((XmlElement)channels[1], test.GetChannel(5).FileName, module);
-            Assert.AreEqual("Ch2COPY6|S2COPY6|g", rebuilt.ChannelDescriptionString + "|" + rebuilt.SerialNumber + "|" + rebuilt.Eu);
+            Assert.AreEqual("Ch2COPY6|S2COPY6|g|Belt & \"buckle\" <left>", rebuilt.ChannelDescriptionString + "|" + rebuilt.SerialNumber + "|" + rebuilt.Eu + "|" + rebuilt.Description);
         }
 
         [TestMethod]

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Security;
 using System.Text;
 using System.Xml;
 /// <summary>
@@ -241,10 +242,11 @@ namespace DataViewer.Classes
         /// <returns></returns>
         public string ToXmlString()
         {
-            // The copy-specific fields are written as they are now stored. AbsoluteDisplayOrder,
-            // ISOCode, UseEUScaler and ScaleFactorEU do not appear in this element.
+            // The copy-specific fields are written as they are now stored, escaped for XML.
+            // AbsoluteDisplayOrder, ISOCode, UseEUScaler and ScaleFactorEU do not appear in this
+            // element.
             return
-                $@"<AnalogInputChanel ChannelType=""{ChannelType}"" Number=""{Number}"" Start=""{Start}"" Bridge=""{Bridge}"" BridgeResistanceOhms=""{BridgeResistanceOhms}"" ChannelDescriptionString=""{ChannelDescriptionString}"" ChannelName2=""{ChannelName2}"" Description =""{Description}"" DesiredRange=""{DesiredRange}"" Sensitivity=""{Sensitivity}"" SoftwareFilter=""{SoftwareFilter}"" ProportionalToExcitation=""{ProportionalToExcitation}"" IsInverted=""{IsInverted}"" IsSubsampled=""{IsSubsampled}"" LastCalibrationDate=""{LastCalibrationDate}"" SensorID=""{SensorID}"" OffsetToleranceLowMv=""{OffsetToleranceLowMv}"" OffsetToleranceHighMv=""{OffsetToleranceHighMv}"" ExcitationVoltage=""{ExcitationVoltage}"" Eu=""{Eu}"" SerialNumber=""{SerialNumber}"" CalSignalEnabled=""{CalSignalEnabled}"" ShuntEnabled=""{ShuntEnabled}"" RemoveOffset=""{RemoveOffset}"" ZeroMethod=""{ZeroMethod}"" ZeroAverageWindowBegin=""{ZeroAverageWindowBegin}"" ZeroAverageWindowEnd=""{ZeroAverageWindowEnd}"" InitialEu=""{InitialEu}"" UnsubsampledSampleRateHz=""{UnsubsampledSampleRateHz}"" MeasuredShuntDeflectionMv=""{_measuredShuntDeflectionMv}"" TargetShuntDeflectionMv=""{TargetShuntDeflectionMv}"" MeasuredExcitationVoltage=""{MeasuredExcitationVoltage}"" FactoryExcitationVoltage=""{FactoryExcitationVoltage}"" />";
+                $@"<AnalogInputChanel ChannelType=""{SecurityElement.Escape(ChannelType)}"" Number=""{SecurityElement.Escape(Number)}"" Start=""{SecurityElement.Escape(Start)}"" Bridge=""{SecurityElement.Escape(Bridge)}"" BridgeResistanceOhms=""{SecurityElement.Escape(BridgeResistanceOhms)}"" ChannelDescriptionString=""{SecurityElement.Escape(ChannelDescriptionString)}"" ChannelName2=""{SecurityElement.Escape(ChannelName2)}"" Description =""{SecurityElement.Escape(Description)}"" DesiredRange=""{SecurityElement.Escape(DesiredRange)}"" Sensitivity=""{SecurityElement.Escape(Sensitivity)}"" SoftwareFilter=""{SecurityElement.Escape(SoftwareFilter)}"" ProportionalToExcitation=""{SecurityElement.Escape(ProportionalToExcitation)}"" IsInverted=""{SecurityElement.Escape(IsInverted)}"" IsSubsampled=""{SecurityElement.Escape(IsSubsampled)}"" LastCalibrationDate=""{SecurityElement.Escape(LastCalibrationDate)}"" SensorID=""{SecurityElement.Escape(SensorID)}"" OffsetToleranceLowMv=""{SecurityElement.Escape(OffsetToleranceLowMv)}"" OffsetToleranceHighMv=""{SecurityElement.Escape(OffsetToleranceHighMv)}"" ExcitationVoltage=""{SecurityElement.Escape(ExcitationVoltage)}"" Eu=""{SecurityElement.Escape(Eu)}"" SerialNumber=""{SecurityElement.Escape(SerialNumber)}"" CalSignalEnabled=""{SecurityElement.Escape(CalSignalEnabled)}"" ShuntEnabled=""{SecurityElement.Escape(ShuntEnabled)}"" RemoveOffset=""{SecurityElement.Escape(RemoveOffset)}"" ZeroMethod=""{SecurityElement.Escape(ZeroMethod)}"" ZeroAverageWindowBegin=""{SecurityElement.Escape(ZeroAverageWindowBegin)}"" ZeroAverageWindowEnd=""{SecurityElement.Escape(ZeroAverageWindowEnd)}"" InitialEu=""{SecurityElement.Escape(InitialEu)}"" UnsubsampledSampleRateHz=""{SecurityElement.Escape(UnsubsampledSampleRateHz)}"" MeasuredShuntDeflectionMv=""{SecurityElement.Escape(_measuredShuntDeflectionMv)}"" TargetShuntDeflectionMv=""{SecurityElement.Escape(TargetShuntDeflectionMv)}"" MeasuredExcitationVoltage=""{SecurityElement.Escape(MeasuredExcitationVoltage)}"" FactoryExcitationVoltage=""{SecurityElement.Escape(FactoryExcitationVoltage)}"" />";
         }
         /// <summary>
         /// Sets the t0 at time.

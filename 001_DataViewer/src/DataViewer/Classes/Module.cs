@@ -172,12 +172,11 @@ namespace DataViewer.Classes
         public string ToXmlString()
         {
             StringBuilder sb = new StringBuilder();
-            // Values are inserted as they stand with no XML escaping, so a quote, "<" or "&" in
-            // any attribute yields malformed output.
+            // Values are escaped, so a quote, "<" or "&" in an attribute reads back as it was.
             sb.AppendFormat("<Module AaFilterRateHz=\"{0}\" Number=\"{1}\" SerialNumber=\"{2}\" NumberOfSamples=\"{3}\" UnsubsampledNumberOfSamples=\"{4}\" PostTriggerSeconds=\"{5}\" " +
-                "PreTriggerSeconds=\"{6}\" RecordingMode=\"{7}\" SampleRateHz=\"{8}\" StartRecordSampleNumber=\"{9}\" NumberOfChannels=\"{10}\" InlineSerializedData=\"{11}\">", AAFilterRateHz,
+                "PreTriggerSeconds=\"{6}\" RecordingMode=\"{7}\" SampleRateHz=\"{8}\" StartRecordSampleNumber=\"{9}\" NumberOfChannels=\"{10}\" InlineSerializedData=\"{11}\">", new[] { AAFilterRateHz,
                 Number, SerialNumber, NumberOfSamples, UnSubsampledNumberOfSamples, PostTriggerSeconds, PreTriggerSeconds, RecordingMode, SampleRateHz,
-                StartRecordSampleNumber, NumberOfChannels, InlineSerializedData);
+                StartRecordSampleNumber, NumberOfChannels, InlineSerializedData }.Select(System.Security.SecurityElement.Escape).ToArray());
 
             // An empty TriggerSampleNumbers element is always written, whatever the loaded file
             // held.
