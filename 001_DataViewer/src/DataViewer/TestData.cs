@@ -389,8 +389,8 @@ namespace DataViewer
         }
 
         /// <summary>
-        /// Dispatches on the file extension, which is case-sensitive. Other extensions load nothing
-        /// but still appear in the path box.
+        /// Dispatches on the file extension, in any case. Other extensions load nothing but still
+        /// appear in the path box.
         /// </summary>
         private void LoadTest(string fileName)
         {
@@ -404,9 +404,9 @@ namespace DataViewer
                     return;
                 }
                 txt_Path.Text = fileName;
-                if (fileName.EndsWith(".dts"))
+                if (fileName.EndsWith(".dts", StringComparison.OrdinalIgnoreCase))
                     LoadDTSFile(fileName);
-                else if (fileName.EndsWith(".csv"))
+                else if (fileName.EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
                     LoadTSRCSV(fileName);
             }
             finally
@@ -636,9 +636,10 @@ namespace DataViewer
                     foreach (string part in documents)
                     {
                         string xml = declaration + part;
-                        // Takes a fixed 5-character window starting 4 characters after the
-                        // declaration ends, which assumes a fixed gap before the root tag.
-                        string rootName = xml.Substring(xml.IndexOf('>') + 4, 5).TrimEnd();
+                        // The root name is the first tag after the declaration, up to the first
+                        // character that cannot be part of a name.
+                        int rootStart = xml.IndexOf('<', xml.IndexOf('>')) + 1;
+                        string rootName = new string(xml.Skip(rootStart).TakeWhile(char.IsLetterOrDigit).ToArray());
                         if (rootName == "Test")
                             return xml;
                     }
