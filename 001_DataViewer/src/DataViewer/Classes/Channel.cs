@@ -207,12 +207,13 @@ namespace DataViewer.Classes
             ExcitationVoltage = c.ExcitationVoltage;
             Eu = c.Eu;
             SerialNumber = c.SerialNumber;
-            // The serial number gets the same suffix handling as the description. int.Parse throws
-            // if the text after the last "COPY" is not a number.
+            // The serial number gets the same suffix handling as the description, whatever follows
+            // the last "COPY".
             if (SerialNumber.Contains("COPY"))
             {
                 fileTokens = SerialNumber.Split(new[] { "COPY" }, StringSplitOptions.None);
-                var fileId = int.Parse(fileTokens[fileTokens.Length - 1]);
+                int fileId;
+                int.TryParse(fileTokens[fileTokens.Length - 1], out fileId);
                 fileId += 1;
                 SerialNumber = $"{fileTokens[0]}COPY{fileNumber}";
             }
