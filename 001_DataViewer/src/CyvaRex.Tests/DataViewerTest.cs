@@ -186,6 +186,19 @@ namespace CyvaRex.Tests
             StringAssert.StartsWith(said[1], "The file format could not be recognized.");
             Assert.AreEqual("There was an error opening the file.", said[2]);
             Assert.AreEqual(4, Marks.Items.Count);
+
+            // A sample handed over replaces the open mark of its name, selected or not, and one
+            // not yet read is read from where it lies.
+            Kato kato = new Kato();
+            kato.ReadFile(Sample("kato.txt"));
+            Marks.SelectedItems.Clear();
+            viewer.OpenScratchDataFile(kato);
+            Assert.AreSame(kato, Mark("kato"));
+            string handed = Temp("handed.csv");
+            File.Copy(Sample("scratch3.csv"), handed);
+            viewer.OpenScratchDataFile(new Scratch3() { DiskPath = handed });
+            Assert.AreEqual(66, Mark("handed").Data.Count);
+            CollectionAssert.AreEquivalent(new[] { "kato", "scratch3", "scratch5", "unloaded", "handed" }, MarkNames);
         }
 
         [TestMethod]

@@ -777,11 +777,11 @@ namespace CyvaRex.DataViewer
             string markName = SampleName + Path.GetFileNameWithoutExtension(fn);
 
 
-            // CloseFile removes the old sample only while the list has a selection. Without one, a
-            // mark of the same name makes the following Add throw.
-            CloseFile(markName);
+            // _CloseFile runs whatever the list's selection, so the Add below never meets an
+            // existing key.
+            _CloseFile(markName);
             Project.Samples["_ANON"].Add(markName, sdf);
-            _OpenScratchDataFile(Path.GetFileName(fn), SampleName);
+            _OpenScratchDataFile(fn, SampleName);
 
             SetMarkList(null);
         }
