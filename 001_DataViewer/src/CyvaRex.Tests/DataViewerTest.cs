@@ -166,6 +166,9 @@ namespace CyvaRex.Tests
             Assert.AreEqual("unloaded", Pane.Title.Text);
             Assert.AreEqual(0, Pane.XAxis.Scale.Min);
             Assert.AreEqual(3, Pane.XAxis.Scale.Max);
+            accessor.Invoke("ZedGraphDataChart_MouseMove", Get<ZedGraphControl>("zedGraphDataChart"), new MouseEventArgs(MouseButtons.None, 0, (int)Math.Round(Pane.XAxis.Scale.Transform(1.0)), 100, 0));
+            Assert.AreEqual("1", Read("dataPoint"));
+            Assert.AreEqual("0.10", Read("tangentialLoadRead"));
 
             Select("scratch5");
             DataFile mark = Mark("scratch5");

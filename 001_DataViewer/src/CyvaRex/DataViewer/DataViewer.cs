@@ -508,8 +508,13 @@ namespace CyvaRex.DataViewer
             double pointsPerMm = 0;
 
             // PointsPerMm is used only when the recorded velocity is positive. Otherwise a fixed
-            // 10 points per mm is assumed.
-            if (Project.Samples["_ANON"][CurrentMark].Parameters.VelocityMmPerS > 0)
+            // 10 points per mm is assumed. Without a found scratch the X axis counts records
+            // already, one a unit.
+            if (!Project.Samples["_ANON"][CurrentMark].ScratchFound)
+            {
+                pointsPerMm = 1;
+            }
+            else if (Project.Samples["_ANON"][CurrentMark].Parameters.VelocityMmPerS > 0)
             {
                 pointsPerMm = Project.Samples["_ANON"][CurrentMark].Parameters.PointsPerMm;
             }
