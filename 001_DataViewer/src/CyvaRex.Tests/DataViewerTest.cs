@@ -243,6 +243,9 @@ namespace CyvaRex.Tests
             region.SetPixel(1, 2, Color.Red);
             viewer.SetMarkImage("scratch5", region, 11.8f, new Point(5, 6), new Point(100, 6));
             accessor.Invoke("Ai_SourceImageAcquired", "scratch5", new Bitmap(300, 200));
+            // scratch5 is current: these go to scratch3 all the same.
+            viewer.SetMarkImage("scratch3", new Bitmap(40, 10), 11.8f, new Point(7, 8), new Point(90, 8));
+            accessor.Invoke("Ai_SourceImageAcquired", "scratch3", new Bitmap(30, 20));
             string project = Temp("marks.sp5");
             Answer(() => Click("saveAsToolStripMenuItem"), Choose(project));
             Click("closeAllToolStripMenuItem1");
@@ -259,6 +262,13 @@ namespace CyvaRex.Tests
             Assert.AreEqual(Color.Red.ToArgb(), shown.GetPixel(38, 7).ToArgb());
             Assert.AreEqual(new Point(100, 6), Mark("scratch5").Parameters.Mark.End);
             Assert.AreEqual(new Size(300, 200), Get<TestProject>("Project").MarkSampleImages["scratch5"].Size);
+            Assert.AreEqual(new Point(90, 8), Mark("scratch3").Parameters.Mark.End);
+            Assert.AreEqual(new Size(30, 20), Get<TestProject>("Project").MarkSampleImages["scratch3"].Size);
+
+            string asked = null;
+            viewer.VisualAnalysisProjectOpened = f => { asked = f; return new Dictionary<string, DataFile>(); };
+            viewer.OpenVisualAnalysisProject(project);
+            Assert.AreEqual(project, asked);
         }
 
         [TestMethod]

@@ -306,9 +306,15 @@ namespace CyvaRex.DataViewer
             {
                 Console.WriteLine("sai: " + MarkName + " != " + CurrentMark);
             }
-            Project.MarkSampleImages[CurrentMark] = Img;
+            // The image is kept for the mark it was acquired for, and not at all once that mark
+            // is closed.
+            if (MarkName == null || !Project.Samples["_ANON"].ContainsKey(MarkName))
+            {
+                return;
+            }
+            Project.MarkSampleImages[MarkName] = Img;
             // This is the same default dpmm used when a project or region gives 0.
-            Project.Samples["_ANON"][CurrentMark].Parameters.Mark.SourceImageDpmm = 11.8110236;
+            Project.Samples["_ANON"][MarkName].Parameters.Mark.SourceImageDpmm = 11.8110236;
         }
 
         void Ai_MarkRegionSelected(string MarkName, Image Img, float Dpmm, Point start, Point end)
@@ -592,16 +598,19 @@ namespace CyvaRex.DataViewer
                 Console.WriteLine("smi: " + MarkName + " != " + CurrentMark);
             }
             // A zero Dpmm falls back to the default used elsewhere.
-            Project.Samples["_ANON"][CurrentMark].Parameters.Mark.SourceImageDpmm = (Dpmm == 0) ? 11.8110236 : Dpmm;
-            Project.Samples["_ANON"][CurrentMark].Parameters.Mark.AnalysisRegion = img;
-            Project.Samples["_ANON"][CurrentMark].Parameters.Mark.Start = start;
-            Project.Samples["_ANON"][CurrentMark].Parameters.Mark.End = end;
+            Project.Samples["_ANON"][MarkName].Parameters.Mark.SourceImageDpmm = (Dpmm == 0) ? 11.8110236 : Dpmm;
+            Project.Samples["_ANON"][MarkName].Parameters.Mark.AnalysisRegion = img;
+            Project.Samples["_ANON"][MarkName].Parameters.Mark.Start = start;
+            Project.Samples["_ANON"][MarkName].Parameters.Mark.End = end;
             // RotateFlip changes this Image object in place, and it is the same object stored as
             // AnalysisRegion above. The stored region is therefore rotated as well, not only the
-            // displayed one.
+            // displayed one, which shows the current mark's region alone.
             img.RotateFlip(RotateFlipType.Rotate180FlipNone);
-            pictureBoxMarkImage.Image = img;
-            pictureBoxMarkImage.Refresh();
+            if (MarkName == CurrentMark)
+            {
+                pictureBoxMarkImage.Image = img;
+                pictureBoxMarkImage.Refresh();
+            }
         }
         public void DrawMarkComparator(Graphics markImage)
         {
@@ -1139,10 +1148,10 @@ namespace CyvaRex.DataViewer
 
         public void OpenVisualAnalysisProject(string FileName)
         {
-            if (ScratchProjectOpened != null)
+            if (VisualAnalysisProjectOpened != null)
             {
                 InitializeChart();
-                Project.Samples["_ANON"] = ScratchProjectOpened(FileName);
+                Project.Samples["_ANON"] = VisualAnalysisProjectOpened(FileName);
             }
         }
     }
