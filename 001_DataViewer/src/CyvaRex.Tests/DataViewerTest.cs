@@ -323,6 +323,10 @@ namespace CyvaRex.Tests
             string png = Temp("mark.png");
             using (Bitmap source = new Bitmap(400, 200))
             {
+                using (Graphics g = Graphics.FromImage(source))
+                {
+                    g.FillRectangle(Brushes.Red, 0, 150, 400, 50);
+                }
                 source.Save(png, ImageFormat.Png);
             }
             Click("addImageToolStripMenuItem");
@@ -335,7 +339,11 @@ namespace CyvaRex.Tests
             Environment.SetEnvironmentVariable("WIA_SCAN_FILE", null);
             Assert.AreEqual(new Size(400, 200), Get<TestProject>("Project").MarkSampleImages["kato"].Size);
 
-            Answer(() => ((ToolStripMenuItem)acquire.GetField("openImageToolStripMenuItem")).PerformClick(), Choose(png));
+            ToolStripMenuItem open = (ToolStripMenuItem)acquire.GetField("openImageToolStripMenuItem");
+            string text = Temp("mark.txt");
+            File.WriteAllText(text, "no image\n");
+            StringAssert.StartsWith(Answer(() => open.PerformClick(), Choose(text), Dismiss)[1], "The file could not be opened as an image");
+            Answer(() => open.PerformClick(), Choose(png));
             TextBox width = (TextBox)acquire.GetField("textBoxMarkWidth");
             width.Text = "1";
             acquire.Invoke("TextBoxMarkWidth_LostFocus", width, EventArgs.Empty);
@@ -365,12 +373,26 @@ namespace CyvaRex.Tests
                 }
             }
 
+            // Drawn straight down, the frame runs down the line: the red band lies ahead of the end.
+            acquire.Invoke("PictureBoxMarkImage_MouseDown", picture, new MouseEventArgs(MouseButtons.Left, 1, 300, 20, 0));
+            acquire.Invoke("PictureBoxMarkImage_MouseMove", picture, new MouseEventArgs(MouseButtons.Left, 0, 300, 120, 0));
+            acquire.Invoke("PictureBoxMarkImage_MouseUp", picture, new MouseEventArgs(MouseButtons.Left, 1, 300, 120, 0));
+            Application.DoEvents();
+            Assert.AreEqual(Color.Red.ToArgb(), ((Bitmap)shown.Image).GetPixel(16, 29).ToArgb());
+
             // A closed window offers its image to no other mark.
             Shown<AcquireImage>().Close();
             OpenFiles(Sample("scratch3.csv"));
             Select("kato");
             Select("scratch3");
             Assert.IsFalse(Get<TestProject>("Project").MarkSampleImages.ContainsKey("scratch3"));
+
+            // Nor does a window whose mark was closed.
+            Click("addImageToolStripMenuItem");
+            acquire = new PrivateObject(Shown<AcquireImage>());
+            Click("closeAllToolStripMenuItem1");
+            Answer(() => ((ToolStripMenuItem)acquire.GetField("openImageToolStripMenuItem")).PerformClick(), Choose(png));
+            Assert.AreEqual(0, Get<TestProject>("Project").MarkSampleImages.Count);
         }
 
         [TestMethod]

@@ -137,9 +137,9 @@ namespace CyvaRex.DataViewer
 			float theta = 0.0f;
 			try
 			{
-				// A vertical drag divides by zero and gives Atan(±Infinity) = ±90. Only start ==
-				// end gives NaN, which returns without drawing.
-				theta = (float)(Math.Atan((float)(this.Mark.Parameters.Mark.Start.Y - this.Mark.Parameters.Mark.End.Y) / (float)(this.Mark.Parameters.Mark.Start.X - this.Mark.Parameters.Mark.End.X)) * 180.0 / Math.PI);
+				// A vertical drag divides by zero and gives Atan(±Infinity) = ±90: 90 downwards,
+				// -90 upwards. Only start == end gives NaN, which returns without drawing.
+				theta = (float)(Math.Atan((float)(this.Mark.Parameters.Mark.End.Y - this.Mark.Parameters.Mark.Start.Y) / (float)(this.Mark.Parameters.Mark.End.X - this.Mark.Parameters.Mark.Start.X)) * 180.0 / Math.PI);
 				if (float.IsInfinity(theta) || float.IsNaN(theta))
 				{
 					return;
@@ -317,7 +317,18 @@ namespace CyvaRex.DataViewer
 			};
 			if (System.Windows.Forms.DialogResult.OK == od.ShowDialog())
 			{
-				Bitmap img = new Bitmap(od.FileName);
+				Bitmap img;
+				try
+				{
+					img = new Bitmap(od.FileName);
+				}
+				catch (ArgumentException)
+				{
+					// A file that is no image, chosen through All Files, is not opened.
+					MessageBox.Show("The file could not be opened as an image: " + od.FileName, "Error opening image",
+						MessageBoxButtons.OK, MessageBoxIcon.Error);
+					return;
+				}
 				// Opened files are always treated as 300 dpi, whatever resolution the file holds.
 				// Scanned images keep their own resolution.
 				img.SetResolution(300, 300);
