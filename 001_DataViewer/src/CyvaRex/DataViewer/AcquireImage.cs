@@ -128,7 +128,10 @@ namespace CyvaRex.DataViewer
 				{
 					DrawMark(g);
 				}
-				g.DrawLine(new Pen(Color.HotPink, 2f), this.Mark.Parameters.Mark.Start, this.Mark.Parameters.Mark.End);
+				using (Pen pen = new Pen(Color.HotPink, 2f))
+				{
+					g.DrawLine(pen, this.Mark.Parameters.Mark.Start, this.Mark.Parameters.Mark.End);
+				}
 			}
 		}
 
@@ -165,7 +168,10 @@ namespace CyvaRex.DataViewer
 				{
 					matrix.RotateAt(theta, this.Mark.Parameters.Mark.Start);
 					g.Transform = matrix;
-					g.DrawRectangle(new Pen(Color.Blue, 1.5f), rect);
+					using (Pen pen = new Pen(Color.Blue, 1.5f))
+					{
+						g.DrawRectangle(pen, rect);
+					}
 					g.ResetTransform();	//	draw this future stuff in regular coordinates
 					Bitmap b1 = new Bitmap(pictureBoxMarkImage.Image);
 					try
@@ -194,6 +200,10 @@ namespace CyvaRex.DataViewer
 					catch (Exception ex)
 					{
 						Console.WriteLine(ex);
+					}
+					finally
+					{
+						b1.Dispose();
 					}
 				}
 			}

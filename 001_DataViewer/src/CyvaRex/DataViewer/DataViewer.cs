@@ -475,6 +475,8 @@ namespace CyvaRex.DataViewer
                 ChartLineData = new Dictionary<string, Dictionary<string, PointPairList>>();
                 ChartLines = new Dictionary<string, LineItem>();
 
+                // Removed first, so a chart set up again handles each mouse move once.
+                (zedGraphDataChart as Control).MouseMove -= new MouseEventHandler(ZedGraphDataChart_MouseMove);
                 (zedGraphDataChart as Control).MouseMove += new MouseEventHandler(ZedGraphDataChart_MouseMove);
             }
         }
@@ -643,7 +645,10 @@ namespace CyvaRex.DataViewer
                                     if (pixelComparator <= pictureBoxMarkImage.ClientSize.Width)
                                     {
 
-                                        markImage.DrawLine(new Pen(Color.Yellow, 1.5F), new Point(pixelComparator, 0), new Point(pixelComparator, pictureBoxMarkImage.ClientSize.Height));
+                                        using (Pen pen = new Pen(Color.Yellow, 1.5F))
+                                        {
+                                            markImage.DrawLine(pen, new Point(pixelComparator, 0), new Point(pixelComparator, pictureBoxMarkImage.ClientSize.Height));
+                                        }
                                     }
                                 }
 
