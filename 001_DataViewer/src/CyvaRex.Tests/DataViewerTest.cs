@@ -166,6 +166,9 @@ namespace CyvaRex.Tests
             Assert.AreEqual("unloaded", Pane.Title.Text);
             Assert.AreEqual(0, Pane.XAxis.Scale.Min);
             Assert.AreEqual(3, Pane.XAxis.Scale.Max);
+            accessor.Invoke("ZedGraphDataChart_MouseMove", Get<ZedGraphControl>("zedGraphDataChart"), new MouseEventArgs(MouseButtons.None, 0, (int)Math.Round(Pane.XAxis.Scale.Transform(1.0)), 100, 0));
+            Assert.AreEqual("1", Read("dataPoint"));
+            Assert.AreEqual("0.10", Read("tangentialLoadRead"));
 
             Select("scratch5");
             DataFile mark = Mark("scratch5");
@@ -186,6 +189,19 @@ namespace CyvaRex.Tests
             StringAssert.StartsWith(said[1], "The file format could not be recognized.");
             Assert.AreEqual("There was an error opening the file.", said[2]);
             Assert.AreEqual(4, Marks.Items.Count);
+
+            // A sample handed over replaces the open mark of its name, selected or not, and one
+            // not yet read is read from where it lies.
+            Kato kato = new Kato();
+            kato.ReadFile(Sample("kato.txt"));
+            Marks.SelectedItems.Clear();
+            viewer.OpenScratchDataFile(kato);
+            Assert.AreSame(kato, Mark("kato"));
+            string handed = Temp("handed.csv");
+            File.Copy(Sample("scratch3.csv"), handed);
+            viewer.OpenScratchDataFile(new Scratch3() { DiskPath = handed });
+            Assert.AreEqual(66, Mark("handed").Data.Count);
+            CollectionAssert.AreEquivalent(new[] { "kato", "scratch3", "scratch5", "unloaded", "handed" }, MarkNames);
         }
 
         [TestMethod]
@@ -227,6 +243,9 @@ namespace CyvaRex.Tests
             region.SetPixel(1, 2, Color.Red);
             viewer.SetMarkImage("scratch5", region, 11.8f, new Point(5, 6), new Point(100, 6));
             accessor.Invoke("Ai_SourceImageAcquired", "scratch5", new Bitmap(300, 200));
+            // scratch5 is current: these go to scratch3 all the same.
+            viewer.SetMarkImage("scratch3", new Bitmap(40, 10), 11.8f, new Point(7, 8), new Point(90, 8));
+            accessor.Invoke("Ai_SourceImageAcquired", "scratch3", new Bitmap(30, 20));
             string project = Temp("marks.sp5");
             Answer(() => Click("saveAsToolStripMenuItem"), Choose(project));
             Click("closeAllToolStripMenuItem1");
@@ -243,6 +262,13 @@ namespace CyvaRex.Tests
             Assert.AreEqual(Color.Red.ToArgb(), shown.GetPixel(38, 7).ToArgb());
             Assert.AreEqual(new Point(100, 6), Mark("scratch5").Parameters.Mark.End);
             Assert.AreEqual(new Size(300, 200), Get<TestProject>("Project").MarkSampleImages["scratch5"].Size);
+            Assert.AreEqual(new Point(90, 8), Mark("scratch3").Parameters.Mark.End);
+            Assert.AreEqual(new Size(30, 20), Get<TestProject>("Project").MarkSampleImages["scratch3"].Size);
+
+            string asked = null;
+            viewer.VisualAnalysisProjectOpened = f => { asked = f; return new Dictionary<string, DataFile>(); };
+            viewer.OpenVisualAnalysisProject(project);
+            Assert.AreEqual(project, asked);
         }
 
         [TestMethod]
@@ -297,6 +323,10 @@ namespace CyvaRex.Tests
             string png = Temp("mark.png");
             using (Bitmap source = new Bitmap(400, 200))
             {
+                using (Graphics g = Graphics.FromImage(source))
+                {
+                    g.FillRectangle(Brushes.Red, 0, 150, 400, 50);
+                }
                 source.Save(png, ImageFormat.Png);
             }
             Click("addImageToolStripMenuItem");
@@ -309,7 +339,11 @@ namespace CyvaRex.Tests
             Environment.SetEnvironmentVariable("WIA_SCAN_FILE", null);
             Assert.AreEqual(new Size(400, 200), Get<TestProject>("Project").MarkSampleImages["kato"].Size);
 
-            Answer(() => ((ToolStripMenuItem)acquire.GetField("openImageToolStripMenuItem")).PerformClick(), Choose(png));
+            ToolStripMenuItem open = (ToolStripMenuItem)acquire.GetField("openImageToolStripMenuItem");
+            string text = Temp("mark.txt");
+            File.WriteAllText(text, "no image\n");
+            StringAssert.StartsWith(Answer(() => open.PerformClick(), Choose(text), Dismiss)[1], "The file could not be opened as an image");
+            Answer(() => open.PerformClick(), Choose(png));
             TextBox width = (TextBox)acquire.GetField("textBoxMarkWidth");
             width.Text = "1";
             acquire.Invoke("TextBoxMarkWidth_LostFocus", width, EventArgs.Empty);
@@ -339,12 +373,26 @@ namespace CyvaRex.Tests
                 }
             }
 
+            // Drawn straight down, the frame runs down the line: the red band lies ahead of the end.
+            acquire.Invoke("PictureBoxMarkImage_MouseDown", picture, new MouseEventArgs(MouseButtons.Left, 1, 300, 20, 0));
+            acquire.Invoke("PictureBoxMarkImage_MouseMove", picture, new MouseEventArgs(MouseButtons.Left, 0, 300, 120, 0));
+            acquire.Invoke("PictureBoxMarkImage_MouseUp", picture, new MouseEventArgs(MouseButtons.Left, 1, 300, 120, 0));
+            Application.DoEvents();
+            Assert.AreEqual(Color.Red.ToArgb(), ((Bitmap)shown.Image).GetPixel(16, 29).ToArgb());
+
             // A closed window offers its image to no other mark.
             Shown<AcquireImage>().Close();
             OpenFiles(Sample("scratch3.csv"));
             Select("kato");
             Select("scratch3");
             Assert.IsFalse(Get<TestProject>("Project").MarkSampleImages.ContainsKey("scratch3"));
+
+            // Nor does a window whose mark was closed.
+            Click("addImageToolStripMenuItem");
+            acquire = new PrivateObject(Shown<AcquireImage>());
+            Click("closeAllToolStripMenuItem1");
+            Answer(() => ((ToolStripMenuItem)acquire.GetField("openImageToolStripMenuItem")).PerformClick(), Choose(png));
+            Assert.AreEqual(0, Get<TestProject>("Project").MarkSampleImages.Count);
         }
 
         [TestMethod]

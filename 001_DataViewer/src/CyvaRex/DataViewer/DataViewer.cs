@@ -306,9 +306,15 @@ namespace CyvaRex.DataViewer
             {
                 Console.WriteLine("sai: " + MarkName + " != " + CurrentMark);
             }
-            Project.MarkSampleImages[CurrentMark] = Img;
+            // The image is kept for the mark it was acquired for, and not at all once that mark
+            // is closed.
+            if (MarkName == null || !Project.Samples["_ANON"].ContainsKey(MarkName))
+            {
+                return;
+            }
+            Project.MarkSampleImages[MarkName] = Img;
             // This is the same default dpmm used when a project or region gives 0.
-            Project.Samples["_ANON"][CurrentMark].Parameters.Mark.SourceImageDpmm = 11.8110236;
+            Project.Samples["_ANON"][MarkName].Parameters.Mark.SourceImageDpmm = 11.8110236;
         }
 
         void Ai_MarkRegionSelected(string MarkName, Image Img, float Dpmm, Point start, Point end)
@@ -469,6 +475,8 @@ namespace CyvaRex.DataViewer
                 ChartLineData = new Dictionary<string, Dictionary<string, PointPairList>>();
                 ChartLines = new Dictionary<string, LineItem>();
 
+                // Removed first, so a chart set up again handles each mouse move once.
+                (zedGraphDataChart as Control).MouseMove -= new MouseEventHandler(ZedGraphDataChart_MouseMove);
                 (zedGraphDataChart as Control).MouseMove += new MouseEventHandler(ZedGraphDataChart_MouseMove);
             }
         }
@@ -508,8 +516,13 @@ namespace CyvaRex.DataViewer
             double pointsPerMm = 0;
 
             // PointsPerMm is used only when the recorded velocity is positive. Otherwise a fixed
-            // 10 points per mm is assumed.
-            if (Project.Samples["_ANON"][CurrentMark].Parameters.VelocityMmPerS > 0)
+            // 10 points per mm is assumed. Without a found scratch the X axis counts records
+            // already, one a unit.
+            if (!Project.Samples["_ANON"][CurrentMark].ScratchFound)
+            {
+                pointsPerMm = 1;
+            }
+            else if (Project.Samples["_ANON"][CurrentMark].Parameters.VelocityMmPerS > 0)
             {
                 pointsPerMm = Project.Samples["_ANON"][CurrentMark].Parameters.PointsPerMm;
             }
@@ -587,16 +600,19 @@ namespace CyvaRex.DataViewer
                 Console.WriteLine("smi: " + MarkName + " != " + CurrentMark);
             }
             // A zero Dpmm falls back to the default used elsewhere.
-            Project.Samples["_ANON"][CurrentMark].Parameters.Mark.SourceImageDpmm = (Dpmm == 0) ? 11.8110236 : Dpmm;
-            Project.Samples["_ANON"][CurrentMark].Parameters.Mark.AnalysisRegion = img;
-            Project.Samples["_ANON"][CurrentMark].Parameters.Mark.Start = start;
-            Project.Samples["_ANON"][CurrentMark].Parameters.Mark.End = end;
+            Project.Samples["_ANON"][MarkName].Parameters.Mark.SourceImageDpmm = (Dpmm == 0) ? 11.8110236 : Dpmm;
+            Project.Samples["_ANON"][MarkName].Parameters.Mark.AnalysisRegion = img;
+            Project.Samples["_ANON"][MarkName].Parameters.Mark.Start = start;
+            Project.Samples["_ANON"][MarkName].Parameters.Mark.End = end;
             // RotateFlip changes this Image object in place, and it is the same object stored as
             // AnalysisRegion above. The stored region is therefore rotated as well, not only the
-            // displayed one.
+            // displayed one, which shows the current mark's region alone.
             img.RotateFlip(RotateFlipType.Rotate180FlipNone);
-            pictureBoxMarkImage.Image = img;
-            pictureBoxMarkImage.Refresh();
+            if (MarkName == CurrentMark)
+            {
+                pictureBoxMarkImage.Image = img;
+                pictureBoxMarkImage.Refresh();
+            }
         }
         public void DrawMarkComparator(Graphics markImage)
         {
@@ -629,7 +645,10 @@ namespace CyvaRex.DataViewer
                                     if (pixelComparator <= pictureBoxMarkImage.ClientSize.Width)
                                     {
 
-                                        markImage.DrawLine(new Pen(Color.Yellow, 1.5F), new Point(pixelComparator, 0), new Point(pixelComparator, pictureBoxMarkImage.ClientSize.Height));
+                                        using (Pen pen = new Pen(Color.Yellow, 1.5F))
+                                        {
+                                            markImage.DrawLine(pen, new Point(pixelComparator, 0), new Point(pixelComparator, pictureBoxMarkImage.ClientSize.Height));
+                                        }
                                     }
                                 }
 
@@ -777,11 +796,11 @@ namespace CyvaRex.DataViewer
             string markName = SampleName + Path.GetFileNameWithoutExtension(fn);
 
 
-            // CloseFile removes the old sample only while the list has a selection. Without one, a
-            // mark of the same name makes the following Add throw.
-            CloseFile(markName);
+            // _CloseFile runs whatever the list's selection, so the Add below never meets an
+            // existing key.
+            _CloseFile(markName);
             Project.Samples["_ANON"].Add(markName, sdf);
-            _OpenScratchDataFile(Path.GetFileName(fn), SampleName);
+            _OpenScratchDataFile(fn, SampleName);
 
             SetMarkList(null);
         }
@@ -1134,10 +1153,10 @@ namespace CyvaRex.DataViewer
 
         public void OpenVisualAnalysisProject(string FileName)
         {
-            if (ScratchProjectOpened != null)
+            if (VisualAnalysisProjectOpened != null)
             {
                 InitializeChart();
-                Project.Samples["_ANON"] = ScratchProjectOpened(FileName);
+                Project.Samples["_ANON"] = VisualAnalysisProjectOpened(FileName);
             }
         }
     }
