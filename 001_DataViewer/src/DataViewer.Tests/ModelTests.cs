@@ -53,6 +53,34 @@ namespace DataViewer.Tests
         }
 
         [TestMethod]
+        public void SignalsMoveWhileTheModelWorksThroughThem()
+        {
+            var model = new SignalsPageModel();
+            foreach (int id in new[] { 1, 2, 3 })
+                model.AddSelectedSignal(new Signal { SignalId = id });
+            // Up on the last signal, again and again, while the model's thread goes through them.
+            for (int i = 0; i < 1000000; i++)
+                model.SignalToFront(model.SelectedSignals.Last.Value);
+            CollectionAssert.AreEqual(new[] { 3, 1, 2 }, model.SelectedSignals.Select(s => s.SignalId).ToArray());
+        }
+
+        [TestMethod]
+        public void AnotherVehicleGetsItsOwnMissionsAndSamples()
+        {
+            Fleet.SignedIn();
+            // HLF 20 Nord and its mission 1002.
+            var model = new SignalsPageModel { SelectedVehicle = new Vehicle { Imei = "356938035643809" }, From = new DateTime(2026, 3, 2, 10, 30, 0), To = new DateTime(2026, 3, 2, 10, 34, 0) };
+            model.AddSelectedSignal(new Signal { SignalId = 101 });
+            Assert.IsTrue(Fleet.Host.WaitFor(() => { lock (model.Data) return model.Data.Values.SingleOrDefault()?.ContainsKey(1002) == true; }));
+
+            // DLK 23-12 and its mission 3002.
+            model.SelectedVehicle = new Vehicle { Imei = "490154203237518" };
+            model.From = new DateTime(2026, 3, 5, 18, 0, 0);
+            model.To = model.From.AddMinutes(1);
+            Assert.IsTrue(Fleet.Host.WaitFor(() => { lock (model.Data) return model.Data.Values.SingleOrDefault()?.Keys.SequenceEqual([3002L]) == true; }));
+        }
+
+        [TestMethod]
         public void GraphRangesLeaveOutUndefinedAndWidenFlatSignals()
         {
             var varying = new UISignal(new Signal { SignalId = 1, SignalLength = 16, UndefValue = 255 });

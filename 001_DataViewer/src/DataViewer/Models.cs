@@ -364,7 +364,26 @@ namespace DataViewer
 
         public LinkedList<UISignal> SelectedSignals { get => selectedSignals; set { selectedSignals = value; validateData = true; NotifyPropertyChanged("SelectedSignals"); } }
 
-        public Vehicle SelectedVehicle { get => selectedVehicle; set => selectedVehicle = value; }
+        /// <summary>
+        /// Another vehicle has other missions: what was fetched for the one before is dropped and
+        /// fetched again for the new one.
+        /// </summary>
+        public Vehicle SelectedVehicle
+        {
+            get => selectedVehicle;
+            set
+            {
+                bool other = selectedVehicle != null && selectedVehicle.Imei != value?.Imei;
+                selectedVehicle = value;
+                if (other)
+                {
+                    missions = null;
+                    lock (data) data.Clear();
+                    lock (locations) locations.Clear();
+                    validateData = true;
+                }
+            }
+        }
 
         public void AddSelectedSignal(Signal signal)
         {
@@ -373,7 +392,7 @@ namespace DataViewer
             if (!SelectedSignals.Contains(signal))
             {
                 UISignal s = new UISignal(signal);
-                SelectedSignals.AddLast(s);
+                lock (SelectedSignals) SelectedSignals.AddLast(s);
                 validateData = true;
                 NotifyPropertyChanged("SelectedSignals");
             }
@@ -383,7 +402,7 @@ namespace DataViewer
         {
             if (SelectedSignals.Contains(signal))
             {
-                SelectedSignals.Remove(new UISignal(signal));
+                lock (SelectedSignals) SelectedSignals.Remove(new UISignal(signal));
                 validateData = true;
                 NotifyPropertyChanged("SelectedSignals");
             }
@@ -429,18 +448,18 @@ namespace DataViewer
         /// </summary>
         public void SignalToFront(Signal signal)
         {
-            selectedSignals.Remove(new UISignal(signal));
+            lock (selectedSignals) selectedSignals.Remove(new UISignal(signal));
             UISignal s = new UISignal(signal);
-            selectedSignals.AddFirst(s);
+            lock (selectedSignals) selectedSignals.AddFirst(s);
             validateData = true;
             NotifyPropertyChanged("SelectedSignals");
         }
 
         public void SignalToBottom(Signal signal)
         {
-            selectedSignals.Remove(new UISignal(signal));
+            lock (selectedSignals) selectedSignals.Remove(new UISignal(signal));
             UISignal s = new UISignal(signal);
-            selectedSignals.AddLast(s);
+            lock (selectedSignals) selectedSignals.AddLast(s);
             validateData = true;
             NotifyPropertyChanged("SelectedSignals");
         }
@@ -467,8 +486,8 @@ namespace DataViewer
                     // Cleared before the work starts so that a change made during the fetch raises
                     // it again and the loops below break out and restart.
                     validateData = false;
-                    // Missions are fetched only once, for the first vehicle seen, and are kept
-                    // after that.
+                    // Missions are fetched once for the vehicle and kept until another vehicle is
+                    // selected.
                     if (missions == null && SelectedVehicle != null)
                     {
                         try
@@ -501,7 +520,10 @@ namespace DataViewer
                         }
                     }
 
-                    foreach (var signal in selectedSignals)
+                    // The user may change the list meanwhile, so the worker goes through a copy.
+                    UISignal[] signals;
+                    lock (selectedSignals) signals = selectedSignals.ToArray();
+                    foreach (var signal in signals)
                     {
                         if (missions != null)
                         {
