@@ -1,4 +1,5 @@
 using System.IO.Compression;
+using System.Reflection;
 using Microsoft.Maui.Controls;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
@@ -110,6 +111,13 @@ namespace DataViewer.Tests
             Fleet.Host.Run(() => Fleet.Find<SearchBar>(page, "sbMission").Text = "Pump");
             Assert.IsTrue(Fleet.Host.WaitFor(() => Missions(page).Count == 1));
             Assert.AreEqual(1003, Missions(page)[0].DataSetId);
+
+            // A mission without a reference is no match for the search; the list follows the zone.
+            var all = (List<Mission>)typeof(SelectionPage).GetField("missions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+            Fleet.Host.Run(() => all[0].Reference = null);
+            Fleet.Host.Run(() => zones.SelectedItem = TimeZoneInfo.FindSystemTimeZoneById("Europe/London"));
+            Assert.IsTrue(Fleet.Host.WaitFor(() => Missions(page)[0].StartDateString == "03/03/2026 14:00:00"));
+            Assert.AreEqual(1, Missions(page).Count);
         }
 
         [TestMethod]
@@ -118,7 +126,7 @@ namespace DataViewer.Tests
             var page = OpenVehicle("DLK 23-12");
             Assert.IsTrue(Fleet.Host.WaitFor(() => Missions(page)?.Count == 2));
             var mission = Missions(page)[1];
-            string file = Path.Combine(Fleet.SaveDir, "490154203237518_2026-03-05T18:00:00.zip");
+            string file = Path.Combine(Fleet.SaveDir, "490154203237518_2026-03-05T18-00-00.zip");
             Fleet.Host.Run(() =>
             {
                 // The row as the platform realises it from the list's item template.

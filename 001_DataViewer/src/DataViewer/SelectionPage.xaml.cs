@@ -58,9 +58,9 @@ public partial class SelectionPage : ContentPage
                         if (!string.IsNullOrEmpty(searchText))
                         {
                             // Matching is case-sensitive, on the default ToString of the dates
-                            // rather than the displayed strings; a null Reference throws and the
-                            // whole refresh is dropped by the empty catch.
-                            if (!m.StartDate.ToString().Contains(searchText) && !m.EndDate.ToString().Contains(searchText) && !m.Reference.Contains(searchText))
+                            // rather than the displayed strings; a mission without a Reference
+                            // matches on its dates alone.
+                            if (!m.StartDate.ToString().Contains(searchText) && !m.EndDate.ToString().Contains(searchText) && m.Reference?.Contains(searchText) != true)
                             {
                                 return false;
                             }
@@ -96,7 +96,7 @@ public partial class SelectionPage : ContentPage
             {
                 if (!string.IsNullOrEmpty(searchText))
                 {
-                    if (!m.StartDate.ToString().Contains(searchText) && !m.EndDate.ToString().Contains(searchText) && !m.Reference.Contains(searchText))
+                    if (!m.StartDate.ToString().Contains(searchText) && !m.EndDate.ToString().Contains(searchText) && m.Reference?.Contains(searchText) != true)
                     {
                         return false;
                     }
@@ -144,9 +144,9 @@ public partial class SelectionPage : ContentPage
             aiDownloading.IsRunning = true;
             var stream = await DataService.GetRawData(SelectedVehicle.Imei, mission.DataSetId);
             aiDownloading.IsRunning = false;
-            // The "s" format gives a sortable local timestamp with colons, used as-is in the
-            // suggested file name.
-            var result = await FileSaver.Default.SaveAsync(SelectedVehicle.Imei + "_" + mission.StartDate.ToString("s") + ".zip", stream);
+            // The "s" format gives a sortable timestamp; its colons, which no file name on Windows
+            // may hold, become dashes in the suggested file name.
+            var result = await FileSaver.Default.SaveAsync(SelectedVehicle.Imei + "_" + mission.StartDate.ToString("s").Replace(':', '-') + ".zip", stream);
             _ = result.IsSuccessful;
         }
     }
