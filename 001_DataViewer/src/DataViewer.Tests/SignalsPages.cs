@@ -14,10 +14,18 @@ namespace DataViewer.Tests
     {
         public List<string> Texts { get; } = [];
 
+        /// <summary>
+        /// The top of each text, in the order of Texts.
+        /// </summary>
+        public List<float> Tops { get; } = [];
+
         protected override object Invoke(MethodInfo method, object[] args)
         {
             if (method.Name == nameof(ICanvas.DrawString))
+            {
                 Texts.Add((string)args[0]);
+                Tops.Add((float)args[2]);
+            }
             return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
         }
     }

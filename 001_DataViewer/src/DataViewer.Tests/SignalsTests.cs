@@ -63,6 +63,12 @@ namespace DataViewer.Tests
             Host.Run(() => Fleet.Find<Picker>(page, "pScale").SelectedIndex = 1);
             // The shared scale spans the engine speed's 2400 rpm too.
             CollectionAssert.Contains(Draw(graph), "2300");
+
+            // The engine speed (800..2400 rpm) in front on its own scale: no grid lines below 800.
+            Host.Run(() => Fleet.Find<Picker>(page, "pScale").SelectedIndex = 0);
+            drawn = Hover(graph, 800, 30);
+            CollectionAssert.Contains(drawn, "800");
+            CollectionAssert.DoesNotContain(drawn, "700");
         }
 
         [TestMethod]
@@ -171,6 +177,39 @@ namespace DataViewer.Tests
             }
             Assert.AreEqual("off", StateAt(110));
             Assert.AreEqual("on", StateAt(550));
+
+            // In the machine's own time zone the pointer's time is read in that zone as well.
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Europe/Berlin");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                graph.SetTimeZone(TimeZoneInfo.Local);
+                Assert.AreEqual("off", StateAt(110));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
+        [TestMethod]
+        public void ADigitalSignalWithoutSamplesKeepsItsRow()
+        {
+            var pump = new UISignal(new Signal { SignalId = 201, SignalLength = 1, NameEN = "Pump engaged" });
+            var blue = new UISignal(new Signal { SignalId = 203, SignalLength = 2, NameEN = "Blue light" });
+            var samples = new[] { 2, 2, 0, 0 }.Select((raw, i) => new Data { Start = start, Ticks = i * 60000000L, RawValue = raw, Value = raw }).ToList();
+            var graph = new CANGraph();
+            graph.SetTimeRange(start, start.AddMinutes(4));
+            graph.SetSignals(new LinkedList<UISignal>([pump, blue]));
+            graph.SetData(new() { [blue] = new() { [1002] = samples } });
+            var canvas = DispatchProxy.Create<ICanvas, TextCanvas>();
+            graph.Draw(canvas, new RectF(0, 0, 1000, 400));
+            var drawn = (TextCanvas)(object)canvas;
+            // The blue light's error mark is in the blue light's row: its box starts 10 px above the
+            // row, the name's 7 px.
+            Assert.AreEqual(drawn.Tops[drawn.Texts.IndexOf("Blue light")] - 3, drawn.Tops[drawn.Texts.IndexOf("E")]);
         }
     }
 }

@@ -235,28 +235,33 @@ namespace DataViewer
                     scale /= 2;
                 }
                 float y = 0;
-                // The lines are stepped outward from zero in both directions, so zero always falls
-                // on a grid line. The guard keeps a zero step from looping forever.
+                // The lines lie on multiples of the step, so zero always falls on a grid line, and
+                // start at the first multiple inside the range on each side of zero. The guard
+                // keeps a zero step from looping forever.
                 if (scale > 0)
                 {
-                    for (double d = scale; d < maxValue; d += scale)
+                    for (double d = Math.Max(scale, Math.Ceiling(minValue / scale) * scale); d < maxValue; d += scale)
                     {
                         y = (float)(dirtyRect.Height - 20 * numDigital - 40 - (d - minValue) * pixelPerValue + 5);
                         canvas.DrawString(Math.Round(d,5).ToString(), 5, y - 7, HorizontalAlignment.Left);
                         canvas.DrawLine(0, y, dirtyRect.Width - LegendWidth - ValueWidth, y);
                     }
-                    for (double d = -scale; d > minValue; d -= scale)
+                    for (double d = Math.Min(-scale, Math.Floor(maxValue / scale) * scale); d > minValue; d -= scale)
                     {
                         y = (float)(dirtyRect.Height - 20 * numDigital - 40 - (d - minValue) * pixelPerValue + 5);
                         canvas.DrawString(Math.Round(d, 5).ToString(), 5, y - 7, HorizontalAlignment.Left);
                         canvas.DrawLine(0, y, dirtyRect.Width - LegendWidth - ValueWidth, y);
                     }
                 }
-                // The zero line is drawn last and thicker so it stands out from the grid.
-                canvas.StrokeSize = 2;
-                y = (float)(dirtyRect.Height - 20 * numDigital - 40 - (0 - minValue) * pixelPerValue + 5);
-                canvas.DrawString("0", 5, y - 7, HorizontalAlignment.Left);
-                canvas.DrawLine(0, y, dirtyRect.Width - LegendWidth - ValueWidth, y);
+                // The zero line, where zero lies in the range, is drawn last and thicker so it
+                // stands out from the grid.
+                if (minValue <= 0 && maxValue >= 0)
+                {
+                    canvas.StrokeSize = 2;
+                    y = (float)(dirtyRect.Height - 20 * numDigital - 40 - (0 - minValue) * pixelPerValue + 5);
+                    canvas.DrawString("0", 5, y - 7, HorizontalAlignment.Left);
+                    canvas.DrawLine(0, y, dirtyRect.Width - LegendWidth - ValueWidth, y);
+                }
             }
         }
 
@@ -438,6 +443,10 @@ namespace DataViewer
                             DrawSignal(canvas, dirtyRect, pixelPerTick, 2.5f, signal, graphScale == SCALES.local ? signal.MinRawValue : minValue, graphScale == SCALES.local ? signal.MaxRawValue : maxValue, data[signal], ref currentNumDigital, ref currentNumAnalog);
                         }
                     }
+                    else if (signal.SignalLength <= 2) //A digital signal without data still holds its row
+                    {
+                        currentNumDigital++;
+                    }
                 }
                 if (foregroundSignal != null) //Foreground exists
                 {
@@ -508,12 +517,13 @@ namespace DataViewer
                                                 if (touchTime != null)
                                                 {
                                                     // touchTime comes from ConvertTimeFromUtc, which
-                                                    // leaves Kind Unspecified for a non-UTC zone. That
+                                                    // gives Kind Local for the machine's zone and
+                                                    // Unspecified for any other non-UTC zone. That
                                                     // wall-clock time is turned back into UTC here so it
                                                     // can be compared with the sample timestamps. When
                                                     // the zone is UTC, the Kind is already Utc and the
                                                     // value is used as it is.
-                                                    DateTime time = touchTime.Value.Kind == DateTimeKind.Unspecified ? TimeZoneInfo.ConvertTimeToUtc((DateTime)touchTime,timeZone) : (DateTime)touchTime;
+                                                    DateTime time = touchTime.Value.Kind != DateTimeKind.Utc ? TimeZoneInfo.ConvertTimeToUtc((DateTime)touchTime,timeZone) : (DateTime)touchTime;
                                                     if (prev.TimeStamp <= time && time < curr.TimeStamp)
                                                     {
                                                         switch (prev.RawValue)
@@ -562,7 +572,7 @@ namespace DataViewer
                                             Data curr = datas[i];
                                             if (touchTime != null)
                                             {
-                                                DateTime time = touchTime.Value.Kind == DateTimeKind.Unspecified ? TimeZoneInfo.ConvertTimeToUtc((DateTime)touchTime, timeZone) : (DateTime)touchTime;
+                                                DateTime time = touchTime.Value.Kind != DateTimeKind.Utc ? TimeZoneInfo.ConvertTimeToUtc((DateTime)touchTime, timeZone) : (DateTime)touchTime;
                                                 if (prev.TimeStamp <= time && time < curr.TimeStamp)
                                                 {
                                                     canvas.FontColor = signal.Color;
