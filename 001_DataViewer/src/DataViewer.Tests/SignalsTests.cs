@@ -144,6 +144,33 @@ namespace DataViewer.Tests
             AreNear(start.AddSeconds(90), graph.From);
             AreNear(start.AddSeconds(210), graph.To);
             CollectionAssert.AreEqual(shown, Draw(graph));
+
+            // The fingers move 66 px to the right: the 120 s range moves 12 s earlier, as shown.
+            Pinch(new PinchGestureUpdatedEventArgs(GestureStatus.Started, 1, new Point(0.495, 0.5)));
+            Pinch(new PinchGestureUpdatedEventArgs(GestureStatus.Running, 1, new Point(0.561, 0.5)));
+            shown = Draw(graph);
+            Pinch(new PinchGestureUpdatedEventArgs(GestureStatus.Completed));
+            AreNear(start.AddSeconds(78), graph.From);
+            AreNear(start.AddSeconds(198), graph.To);
+            CollectionAssert.AreEqual(shown, Draw(graph));
+        }
+
+        [TestMethod]
+        public void ARangeBoundToTheModelIsDrawn()
+        {
+            var model = new SignalsPageModel { From = start, To = start.AddMinutes(4) };
+            var graph = Laid(Host.Run(() =>
+            {
+                var control = new GraphControl { BindingContext = model };
+                control.SetBinding(GraphControl.FromProperty, "From");
+                control.SetBinding(GraphControl.ToProperty, "To");
+                return control;
+            }));
+            CollectionAssert.Contains(Draw(graph), "10:32:00");
+            Host.Run(() => model.From = start.AddMinutes(10));
+            Host.Run(() => model.To = start.AddMinutes(14));
+            CollectionAssert.Contains(Draw(graph), "10:42:00");
+            CollectionAssert.DoesNotContain(Draw(graph), "10:32:00");
         }
 
         [TestMethod]

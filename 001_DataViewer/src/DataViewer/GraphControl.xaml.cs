@@ -12,31 +12,31 @@ public partial class GraphControl : ContentView
     public static readonly BindableProperty SignalsProperty = BindableProperty.Create(nameof(Signals),
         typeof(LinkedList<UISignal>),
         typeof(GraphControl),
-        new LinkedList<UISignal>(), defaultBindingMode: BindingMode.OneWay);
+        new LinkedList<UISignal>(), defaultBindingMode: BindingMode.OneWay, propertyChanged: Redraw);
     public static readonly BindableProperty DataProperty = BindableProperty.Create(nameof(Data),
             typeof(Dictionary<Signal, Dictionary<long, List<Data>>>),
             typeof(GraphControl),
-            new Dictionary<Signal, Dictionary<long, List<Data>>>(), defaultBindingMode: BindingMode.OneWay);
+            new Dictionary<Signal, Dictionary<long, List<Data>>>(), defaultBindingMode: BindingMode.OneWay, propertyChanged: Redraw);
     public static readonly BindableProperty FromProperty = BindableProperty.Create(nameof(From),
         typeof(DateTime),
         typeof(GraphControl),
-        DateTime.UtcNow.AddMinutes(-60), defaultBindingMode: BindingMode.TwoWay);
+        DateTime.UtcNow.AddMinutes(-60), defaultBindingMode: BindingMode.TwoWay, propertyChanged: Redraw);
     public static readonly BindableProperty ToProperty = BindableProperty.Create(nameof(To),
         typeof(DateTime),
         typeof(GraphControl),
-        DateTime.UtcNow, defaultBindingMode: BindingMode.TwoWay);
+        DateTime.UtcNow, defaultBindingMode: BindingMode.TwoWay, propertyChanged: Redraw);
     public static readonly BindableProperty LanguageProperty = BindableProperty.Create(nameof(Language),
         typeof(string),
         typeof(GraphControl),
-        "english", defaultBindingMode: BindingMode.OneWay);
+        "english", defaultBindingMode: BindingMode.OneWay, propertyChanged: Redraw);
     public static readonly BindableProperty TimeZoneProperty = BindableProperty.Create(nameof(TimeZone),
         typeof(TimeZoneInfo),
         typeof(GraphControl),
-        TimeZoneInfo.Utc, defaultBindingMode: BindingMode.OneWay);
+        TimeZoneInfo.Utc, defaultBindingMode: BindingMode.OneWay, propertyChanged: Redraw);
     public static readonly BindableProperty GraphScaleProperty = BindableProperty.Create(nameof(GraphScale),
         typeof(SCALES),
         typeof(GraphControl),
-        SCALES.individual, defaultBindingMode: BindingMode.OneWay);
+        SCALES.individual, defaultBindingMode: BindingMode.OneWay, propertyChanged: Redraw);
     public static readonly BindableProperty MarkerTimeProperty = BindableProperty.Create(nameof(MarkerTime),
         typeof(DateTime),
         typeof(GraphControl),
@@ -55,6 +55,11 @@ public partial class GraphControl : ContentView
     private double currPinchScale = 1;
 
     public event EventHandler<SignalClickedEventArgs> SignalClicked;
+
+    /// <summary>
+    /// A binding sets the property without its setter, so the graph is redrawn here.
+    /// </summary>
+    static void Redraw(BindableObject bindable, object oldValue, object newValue) => ((GraphControl)bindable).Invalidate();
 
     public GraphControl()
     {
@@ -331,8 +336,8 @@ public partial class GraphControl : ContentView
         clickPoint = null;
         canGraph.SetClickPoint(clickPoint);
 
-        // The UtcNow values are placeholders; only the Running branch uses these locals, after
-        // assigning them.
+        // The UtcNow values are placeholders; only the Running and Completed branches use these
+        // locals, after assigning them.
         DateTime localFrom = DateTime.UtcNow, localTo = DateTime.UtcNow;
         switch (e.Status)
         {
@@ -340,6 +345,7 @@ public partial class GraphControl : ContentView
                 {
                     pinchRunning = true;
                     startScaleOrigin = e.ScaleOrigin;
+                    currScaleOrigin = e.ScaleOrigin;
                     currPinchScale = 1;
 
                     break;
@@ -352,8 +358,9 @@ public partial class GraphControl : ContentView
 
                     // While running, the pinch pans by the origin's movement and zooms by the
                     // accumulated scale, but only in the graph; From and To are left as they were
-                    // at the start.
-                    double distance = currScaleOrigin.X - startScaleOrigin.X;
+                    // at the start. The origin is a fraction of the control, so its movement is
+                    // scaled by the width to pixels.
+                    double distance = (currScaleOrigin.X - startScaleOrigin.X) * Width;
 
                     TimeSpan diffSpan = ((To - From) / (Width - canGraph.LegendWidth - canGraph.ValueWidth)) * -distance;
 
@@ -374,13 +381,20 @@ public partial class GraphControl : ContentView
                     pinchRunning = false;
                     currPinchScale *= e.Scale;
 
-                    // On completion the origin X is rescaled to the plot width as while running.
-                    // The pan from the running phase is not applied to From and To here.
-                    TimeSpan span = (To - From)  * currScaleOrigin.X /
+                    // On completion the pan and the zoom shown while running are applied to From
+                    // and To.
+                    double distance = (currScaleOrigin.X - startScaleOrigin.X) * Width;
+
+                    TimeSpan diffSpan = ((To - From) / (Width - canGraph.LegendWidth - canGraph.ValueWidth)) * -distance;
+
+                    localFrom = From + diffSpan;
+                    localTo = To + diffSpan;
+
+                    TimeSpan span = (localTo - localFrom)  * currScaleOrigin.X /
                     ((Width - canGraph.LegendWidth - canGraph.ValueWidth) / (Width));
 
-                    DateTime newFrom = From + span - span / currPinchScale;
-                    DateTime newTo = From + span + (To - From - span) / currPinchScale;
+                    DateTime newFrom = localFrom + span - span / currPinchScale;
+                    DateTime newTo = localFrom + span + (localTo - localFrom - span) / currPinchScale;
 
                     From = newFrom;
                     To = newTo;
