@@ -1,10 +1,13 @@
+using System.Reflection;
 using System.Text;
 using DataViewer.Host;
 using Mapsui;
 using Mapsui.UI.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Foldable;
+using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;
+using Microsoft.Maui.Storage;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using static DataViewer.Tests.SignalsPages;
 
@@ -78,10 +81,12 @@ namespace DataViewer.Tests
         static FleetHost Host => Fleet.Host;
 
         /// <summary>
-        /// Load tapped on the page, the user picking the file.
+        /// Load tapped on the page, the user picking the file; on a Mac too the picker offers .cfd files.
         /// </summary>
         static void Load(Page page, string file)
         {
+            if (FilePicker.Default is not AskedPicker)
+                typeof(FilePicker).GetMethod("SetDefault", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, [new AskedPicker(FilePicker.Default)]);
             Environment.SetEnvironmentVariable("DATAVIEWER_OPEN_FILE", file);
             try
             {
@@ -91,6 +96,24 @@ namespace DataViewer.Tests
             {
                 Environment.SetEnvironmentVariable("DATAVIEWER_OPEN_FILE", null);
             }
+            var types = typeof(FilePickerFileType).GetMethod("GetPlatformFileType", BindingFlags.Instance | BindingFlags.NonPublic);
+            CollectionAssert.Contains(((IEnumerable<string>)types.Invoke(AskedPicker.Options.FileTypes, [DevicePlatform.macOS])).ToList(), "cfd");
+        }
+
+        /// <summary>
+        /// The host's picker, keeping what the page last asked it for.
+        /// </summary>
+        class AskedPicker(IFilePicker picker) : IFilePicker
+        {
+            public static PickOptions Options;
+
+            public Task<FileResult> PickAsync(PickOptions options = null)
+            {
+                Options = options;
+                return picker.PickAsync(options);
+            }
+
+            public Task<IEnumerable<FileResult>> PickMultipleAsync(PickOptions options = null) => picker.PickMultipleAsync(options);
         }
 
         static SignalsPage Opened(Page from)

@@ -168,7 +168,7 @@ namespace DataViewer
                     { DevicePlatform.Android, new[] { "application/cfdataviewer" } }, // MIME type
                     { DevicePlatform.WinUI, new[] { ".cfd" } }, // file extension
                     { DevicePlatform.Tizen, new[] { "*/*" } },
-                    { DevicePlatform.macOS, new[] { "cdf"  } }, // UTType values
+                    { DevicePlatform.macOS, new[] { "cfd"  } }, // UTType values
                 });
 
             // Result holding the chosen file.

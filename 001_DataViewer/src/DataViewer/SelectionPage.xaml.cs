@@ -161,7 +161,7 @@ public partial class SelectionPage : ContentPage
                 { DevicePlatform.Android, new[] { "application/cfdataviewer" } },
                 { DevicePlatform.WinUI, new[] { ".cfd" } },
                 { DevicePlatform.Tizen, new[] { "*/*" } },
-                { DevicePlatform.macOS, new[] { "cdf"} },
+                { DevicePlatform.macOS, new[] { "cfd"} },
             });
 
         var options = new PickOptions

@@ -357,7 +357,7 @@ public partial class SignalsPage : ContentPage
 				{ DevicePlatform.Android, new[] { "application/cfdataviewer" } },
 				{ DevicePlatform.WinUI, new[] { ".cfd" } },
 				{ DevicePlatform.Tizen, new[] { "*/*" } },
-				{ DevicePlatform.macOS, new[] { "cdf" } },
+				{ DevicePlatform.macOS, new[] { "cfd" } },
 			});
 		PickOptions options = new PickOptions
 		{
