@@ -47,6 +47,11 @@ namespace DataViewer.Tests
             Assert.AreEqual((51.9550, 7.6180), (pin.Position.Latitude, pin.Position.Longitude));
             Assert.AreEqual(Colors.DarkRed, routes[0].StrokeColor);
             Assert.AreEqual(Colors.Red, routes[1].StrokeColor);
+            // From 07:00, 10 px is before the first position: no pin, no route in red.
+            Host.Run(() => Fleet.Find<Entry>(page, "dtpFrom").Text = "03/02/2026 07:00:00");
+            Hover(Graph(page), 10);
+            Assert.IsFalse(Host.Run(() => map.Pins.Any()));
+            Assert.AreEqual(Colors.DarkRed, routes[1].StrokeColor);
 
             var panes = Fleet.Find<TwoPaneView>(page, "tpvView");
             Tap(page, "Map");

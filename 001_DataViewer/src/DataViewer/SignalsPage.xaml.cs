@@ -167,6 +167,8 @@ public partial class SignalsPage : ContentPage
 			{
                 this.CurrMissionId = -1;
                 this.mapView.Pins.Clear();
+                foreach (var route in routes.Values)
+                    route.StrokeColor = Colors.DarkRed;
             }
 		}
     }
