@@ -517,13 +517,12 @@ namespace DataViewer
                                                 if (touchTime != null)
                                                 {
                                                     // touchTime comes from ConvertTimeFromUtc, which
-                                                    // gives Kind Local for the machine's zone and
-                                                    // Unspecified for any other non-UTC zone. That
+                                                    // leaves Kind Unspecified for a non-UTC zone. That
                                                     // wall-clock time is turned back into UTC here so it
                                                     // can be compared with the sample timestamps. When
                                                     // the zone is UTC, the Kind is already Utc and the
                                                     // value is used as it is.
-                                                    DateTime time = touchTime.Value.Kind != DateTimeKind.Utc ? TimeZoneInfo.ConvertTimeToUtc((DateTime)touchTime,timeZone) : (DateTime)touchTime;
+                                                    DateTime time = touchTime.Value.Kind == DateTimeKind.Unspecified ? TimeZoneInfo.ConvertTimeToUtc((DateTime)touchTime,timeZone) : (DateTime)touchTime;
                                                     if (prev.TimeStamp <= time && time < curr.TimeStamp)
                                                     {
                                                         switch (prev.RawValue)
@@ -572,7 +571,7 @@ namespace DataViewer
                                             Data curr = datas[i];
                                             if (touchTime != null)
                                             {
-                                                DateTime time = touchTime.Value.Kind != DateTimeKind.Utc ? TimeZoneInfo.ConvertTimeToUtc((DateTime)touchTime, timeZone) : (DateTime)touchTime;
+                                                DateTime time = touchTime.Value.Kind == DateTimeKind.Unspecified ? TimeZoneInfo.ConvertTimeToUtc((DateTime)touchTime, timeZone) : (DateTime)touchTime;
                                                 if (prev.TimeStamp <= time && time < curr.TimeStamp)
                                                 {
                                                     canvas.FontColor = signal.Color;
@@ -737,6 +736,10 @@ namespace DataViewer
                     // DrawLegend reads this value later in the same Draw call, so the hover time
                     // is always computed during the axis pass.
                     touchTime = TimeZoneInfo.ConvertTimeFromUtc(new DateTime((long)(minTime.Ticks + (double)(maxTime.Ticks - minTime.Ticks) / (dirtyRect.Width - LegendWidth - ValueWidth) * point.X), DateTimeKind.Utc), timeZone);
+                    // The machine's own zone gives Kind Local; that wall-clock time is kept
+                    // Unspecified, as any other zone's, so that it is turned back into UTC.
+                    if (touchTime.Value.Kind == DateTimeKind.Local)
+                        touchTime = DateTime.SpecifyKind(touchTime.Value, DateTimeKind.Unspecified);
 
                     canvas.FontColor = Colors.Red;
                     canvas.FontSize = fontSize;

@@ -208,9 +208,9 @@ public partial class GraphControl : ContentView
             canGraph.SetHoverPoint(e.Touches[0]);
             if (canGraph.TouchTime.HasValue)
             {
-                // A touch time of local or unspecified kind is read as being in the display time zone
-                // and converted, so MarkerTime is always reported in UTC.
-                MarkerTime = canGraph.TouchTime.Value.Kind != DateTimeKind.Utc 
+                // A touch time with unspecified kind is read as being in the display time zone and
+                // converted, so MarkerTime is always reported in UTC.
+                MarkerTime = canGraph.TouchTime.Value.Kind == DateTimeKind.Unspecified 
                     ? TimeZoneInfo.ConvertTimeToUtc(canGraph.TouchTime.Value, TimeZone) 
                     : canGraph.TouchTime.Value;
             }
