@@ -100,6 +100,7 @@ namespace DataViewer
         private SCALES scale;
 
         private List<Mission> missions;
+        private string missionsImei;
 
         private Dictionary<Signal, Dictionary<long, List<Data>>> data = new Dictionary<Signal, Dictionary<long, List<Data>>>();
         private Dictionary<long, List<Location>> locations = new Dictionary<long, List<Location>>();
@@ -364,26 +365,7 @@ namespace DataViewer
 
         public LinkedList<UISignal> SelectedSignals { get => selectedSignals; set { selectedSignals = value; validateData = true; NotifyPropertyChanged("SelectedSignals"); } }
 
-        /// <summary>
-        /// Another vehicle has other missions: what was fetched for the one before is dropped and
-        /// fetched again for the new one.
-        /// </summary>
-        public Vehicle SelectedVehicle
-        {
-            get => selectedVehicle;
-            set
-            {
-                bool other = selectedVehicle != null && selectedVehicle.Imei != value?.Imei;
-                selectedVehicle = value;
-                if (other)
-                {
-                    missions = null;
-                    lock (data) data.Clear();
-                    lock (locations) locations.Clear();
-                    validateData = true;
-                }
-            }
-        }
+        public Vehicle SelectedVehicle { get => selectedVehicle; set { selectedVehicle = value; validateData = true; } }
 
         public void AddSelectedSignal(Signal signal)
         {
@@ -487,7 +469,14 @@ namespace DataViewer
                     // it again and the loops below break out and restart.
                     validateData = false;
                     // Missions are fetched once for the vehicle and kept until another vehicle is
-                    // selected.
+                    // selected, which drops them and what was fetched for them.
+                    if (SelectedVehicle?.Imei != missionsImei)
+                    {
+                        missions = null;
+                        lock (this.Data) this.Data.Clear();
+                        lock (Locations) Locations.Clear();
+                        missionsImei = SelectedVehicle?.Imei;
+                    }
                     if (missions == null && SelectedVehicle != null)
                     {
                         try
