@@ -100,6 +100,7 @@ namespace DataViewer
         private SCALES scale;
 
         private List<Mission> missions;
+        private string missionsImei;
 
         private Dictionary<Signal, Dictionary<long, List<Data>>> data = new Dictionary<Signal, Dictionary<long, List<Data>>>();
         private Dictionary<long, List<Location>> locations = new Dictionary<long, List<Location>>();
@@ -364,7 +365,7 @@ namespace DataViewer
 
         public LinkedList<UISignal> SelectedSignals { get => selectedSignals; set { selectedSignals = value; validateData = true; NotifyPropertyChanged("SelectedSignals"); } }
 
-        public Vehicle SelectedVehicle { get => selectedVehicle; set => selectedVehicle = value; }
+        public Vehicle SelectedVehicle { get => selectedVehicle; set { selectedVehicle = value; validateData = true; } }
 
         public void AddSelectedSignal(Signal signal)
         {
@@ -373,7 +374,7 @@ namespace DataViewer
             if (!SelectedSignals.Contains(signal))
             {
                 UISignal s = new UISignal(signal);
-                SelectedSignals.AddLast(s);
+                lock (SelectedSignals) SelectedSignals.AddLast(s);
                 validateData = true;
                 NotifyPropertyChanged("SelectedSignals");
             }
@@ -383,7 +384,7 @@ namespace DataViewer
         {
             if (SelectedSignals.Contains(signal))
             {
-                SelectedSignals.Remove(new UISignal(signal));
+                lock (SelectedSignals) SelectedSignals.Remove(new UISignal(signal));
                 validateData = true;
                 NotifyPropertyChanged("SelectedSignals");
             }
@@ -429,18 +430,18 @@ namespace DataViewer
         /// </summary>
         public void SignalToFront(Signal signal)
         {
-            selectedSignals.Remove(new UISignal(signal));
+            lock (selectedSignals) selectedSignals.Remove(new UISignal(signal));
             UISignal s = new UISignal(signal);
-            selectedSignals.AddFirst(s);
+            lock (selectedSignals) selectedSignals.AddFirst(s);
             validateData = true;
             NotifyPropertyChanged("SelectedSignals");
         }
 
         public void SignalToBottom(Signal signal)
         {
-            selectedSignals.Remove(new UISignal(signal));
+            lock (selectedSignals) selectedSignals.Remove(new UISignal(signal));
             UISignal s = new UISignal(signal);
-            selectedSignals.AddLast(s);
+            lock (selectedSignals) selectedSignals.AddLast(s);
             validateData = true;
             NotifyPropertyChanged("SelectedSignals");
         }
@@ -467,8 +468,15 @@ namespace DataViewer
                     // Cleared before the work starts so that a change made during the fetch raises
                     // it again and the loops below break out and restart.
                     validateData = false;
-                    // Missions are fetched only once, for the first vehicle seen, and are kept
-                    // after that.
+                    // Missions are fetched once for the vehicle and kept until another vehicle is
+                    // selected, which drops them and what was fetched for them.
+                    if (SelectedVehicle?.Imei != missionsImei)
+                    {
+                        missions = null;
+                        lock (this.Data) this.Data.Clear();
+                        lock (Locations) Locations.Clear();
+                        missionsImei = SelectedVehicle?.Imei;
+                    }
                     if (missions == null && SelectedVehicle != null)
                     {
                         try
@@ -501,7 +509,10 @@ namespace DataViewer
                         }
                     }
 
-                    foreach (var signal in selectedSignals)
+                    // The user may change the list meanwhile, so the worker goes through a copy.
+                    UISignal[] signals;
+                    lock (selectedSignals) signals = selectedSignals.ToArray();
+                    foreach (var signal in signals)
                     {
                         if (missions != null)
                         {

@@ -167,6 +167,8 @@ public partial class SignalsPage : ContentPage
 			{
                 this.CurrMissionId = -1;
                 this.mapView.Pins.Clear();
+                foreach (var route in routes.Values)
+                    route.StrokeColor = Colors.DarkRed;
             }
 		}
     }
@@ -357,7 +359,7 @@ public partial class SignalsPage : ContentPage
 				{ DevicePlatform.Android, new[] { "application/cfdataviewer" } },
 				{ DevicePlatform.WinUI, new[] { ".cfd" } },
 				{ DevicePlatform.Tizen, new[] { "*/*" } },
-				{ DevicePlatform.macOS, new[] { "cdf" } },
+				{ DevicePlatform.macOS, new[] { "cfd" } },
 			});
 		PickOptions options = new PickOptions
 		{
