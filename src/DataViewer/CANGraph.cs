@@ -327,10 +327,10 @@ namespace DataViewer
                 foreach (long can in data.Keys)
                 {
                     List<Data> datas = data[can];
-                    // Despite its name, this flag is true while the path has a current point that
-                    // the next defined sample can be joined to with LineTo. It is false when the
-                    // next defined sample must start a new figure with MoveTo.
-                    bool prevIsUndef = false;
+                    // This flag is true while the path has a current point that the next defined
+                    // sample can be joined to with LineTo. It is false when the next defined sample
+                    // must start a new figure with MoveTo.
+                    bool pathHasPoint = false;
                     // With fewer than two samples there is no segment, so a single-sample analog
                     // series draws nothing.
                     if (datas.Count >= 2)
@@ -340,7 +340,7 @@ namespace DataViewer
                         if (prev.RawValue != signal.UndefValue)
                         {
                             path.MoveTo((float)((prev.TimeStamp.Ticks - minTime.Ticks) * pixelPerTick), dirtyRect.Height - 20 * numDigital - 40 - (float)(prev.Value - minValue) * pixelPerValue + 5);
-                            prevIsUndef = true;
+                            pathHasPoint = true;
                         }
                         else
                         {
@@ -360,14 +360,14 @@ namespace DataViewer
                                 if (prev.RawValue == signal.UndefValue) // last was undef value
                                 {
                                     canvas.DrawString("O", (float)((curr.TimeStamp.Ticks - minTime.Ticks) * pixelPerTick) - 10, dirtyRect.Height - 20 * numDigital - 40 - (float)(curr.Value - minValue) * pixelPerValue - 5, 20, 20, HorizontalAlignment.Center, VerticalAlignment.Center);
-                                    if (prevIsUndef)
+                                    if (pathHasPoint)
                                     {
                                         path.LineTo((float)((curr.TimeStamp.Ticks - minTime.Ticks) * pixelPerTick), dirtyRect.Height - 20 * numDigital - 40 - (float)(curr.Value - minValue) * pixelPerValue + 5);
                                     }
                                     else
                                     {
                                         path.MoveTo((float)((curr.TimeStamp.Ticks - minTime.Ticks) * pixelPerTick), dirtyRect.Height - 20 * numDigital - 40 - (float)(curr.Value - minValue) * pixelPerValue + 5);
-                                        prevIsUndef = true;
+                                        pathHasPoint = true;
                                     }
                                 }
                                 else // last was not undef, just add the line
@@ -384,12 +384,12 @@ namespace DataViewer
                                 // across the gap.
                                 if (prev.RawValue != signal.UndefValue) // if prev was not undef, draw sign
                                 {
-                                    if (prevIsUndef) // prev was not undef, but is in path. so only draw line to prev.
+                                    if (pathHasPoint) // prev was not undef, but is in path. so only draw line to prev.
                                         path.LineTo((float)((curr.TimeStamp.Ticks - minTime.Ticks) * pixelPerTick), dirtyRect.Height - 20 * numDigital - 40 - (float)(prev.Value - minValue) * pixelPerValue + 5);
                                     else // prev was not in path, not undef, so start a new path
                                         path.MoveTo((float)((curr.TimeStamp.Ticks - minTime.Ticks) * pixelPerTick), dirtyRect.Height - 20 * numDigital - 40 - (float)(prev.Value - minValue) * pixelPerValue + 5);
                                     canvas.DrawString("X", (float)((curr.TimeStamp.Ticks - minTime.Ticks) * pixelPerTick) - 10, dirtyRect.Height - 20 * numDigital - 40 - (float)(prev.Value - minValue) * pixelPerValue - 5, 20, 20, HorizontalAlignment.Center, VerticalAlignment.Center);
-                                    prevIsUndef = false; // prev is in path, next value direct appended or new path started
+                                    pathHasPoint = false; // prev is in path, next value direct appended or new path started
                                 }
                             }
                             prev = curr;
