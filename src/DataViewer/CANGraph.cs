@@ -176,11 +176,11 @@ namespace DataViewer
                     {
                         lock (data[signal])
                         {
-                            foreach (long can in data[signal].Keys)
+                            foreach (long missionId in data[signal].Keys)
                             {
-                                lock (data[signal][can])
+                                lock (data[signal][missionId])
                                 {
-                                    foreach (Data d in data[signal][can])
+                                    foreach (Data d in data[signal][missionId])
                                     {
                                         if (signal.MinRawValue > d.Value && d.RawValue != signal.UndefValue)
                                         {
@@ -277,9 +277,9 @@ namespace DataViewer
                 // order. Example: with height 400 and numDigital 3, the rows sit at y = 340, 360
                 // and 380.
                 float y = dirtyRect.Height - 20 * (numDigital + 1 - currentNumDigital);
-                foreach (long can in data.Keys)
+                foreach (long missionId in data.Keys)
                 {
-                    List<Data> datas = data[can];
+                    List<Data> datas = data[missionId];
                     if (datas.Count >= 1)
                     {
                         Data prev = datas[0];
@@ -324,9 +324,9 @@ namespace DataViewer
                 canvas.StrokeColor = signal.Color;
                 float pixelPerValue = (dirtyRect.Height - 20 * numDigital - 40) / (float)(maxValue - minValue);
                 currentNumAnalog++;
-                foreach (long can in data.Keys)
+                foreach (long missionId in data.Keys)
                 {
-                    List<Data> datas = data[can];
+                    List<Data> datas = data[missionId];
                     // This flag is true while the path has a current point that the next defined
                     // sample can be joined to with LineTo. It is false when the next defined sample
                     // must start a new figure with MoveTo.
@@ -500,9 +500,9 @@ namespace DataViewer
                         {
                             lock (data[signal])
                             {
-                                foreach (long can in data[signal].Keys)
+                                foreach (long missionId in data[signal].Keys)
                                 {
-                                    List<Data> datas = data[signal][can];
+                                    List<Data> datas = data[signal][missionId];
                                     if (datas.Count >= 1)
                                     {
                                         Data prev = datas[0];
@@ -560,9 +560,9 @@ namespace DataViewer
                         {
                             lock (data[signal])
                             {
-                                foreach (long can in data[signal].Keys)
+                                foreach (long missionId in data[signal].Keys)
                                 {
-                                    List<Data> datas = data[signal][can];
+                                    List<Data> datas = data[signal][missionId];
                                     if (datas.Count >= 2)
                                     {
                                         Data prev = datas[0];
