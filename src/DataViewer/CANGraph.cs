@@ -718,7 +718,7 @@ namespace DataViewer
                 canvas.DrawLine((currTime.Ticks - TimeZoneInfo.ConvertTimeFromUtc(minTime, timeZone).Ticks) * pixelPerTick, 0, (currTime.Ticks - TimeZoneInfo.ConvertTimeFromUtc(minTime, timeZone).Ticks) * pixelPerTick, dirtyRect.Height - 20 * currentNumDigital - 27);
                 // The 400 px label box is centred on the tick so a label wider than the spacing
                 // still stays centred.
-                canvas.DrawString(currTime.ToString(stepFormat), (float)((currTime.Ticks - TimeZoneInfo.ConvertTimeFromUtc(minTime, timeZone).Ticks) * pixelPerTick) - 200, yAxis + 5, 400, 20, HorizontalAlignment.Center, VerticalAlignment.Top);
+                canvas.DrawString(currTime.ToString(stepFormat), (currTime.Ticks - TimeZoneInfo.ConvertTimeFromUtc(minTime, timeZone).Ticks) * pixelPerTick - 200, yAxis + 5, 400, 20, HorizontalAlignment.Center, VerticalAlignment.Top);
                 canvas.DrawLine((currTime.Ticks - TimeZoneInfo.ConvertTimeFromUtc(minTime, timeZone).Ticks) * pixelPerTick, dirtyRect.Height - 20 * currentNumDigital - 7, (currTime.Ticks - TimeZoneInfo.ConvertTimeFromUtc(minTime, timeZone).Ticks) * pixelPerTick, dirtyRect.Height);
                 currTime += steps;
             }
