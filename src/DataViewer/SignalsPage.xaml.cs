@@ -116,7 +116,7 @@ public partial class SignalsPage : ContentPage
 					// add only missions not yet in routes.
 					if (!routes.ContainsKey(key))
 					{
-						var m = new Mapsui.UI.Maui.Polyline
+						var route = new Mapsui.UI.Maui.Polyline
 						{
 							StrokeWidth = 4,
 							StrokeColor = Colors.DarkRed,
@@ -124,9 +124,9 @@ public partial class SignalsPage : ContentPage
 						};
 						foreach (Location loc in allLocations[key])
 						{
-							m.Positions.Add(new Mapsui.UI.Maui.Position(loc.Lat, loc.Lng));
+							route.Positions.Add(new Mapsui.UI.Maui.Position(loc.Lat, loc.Lng));
 						}
-						routes[key] = m;
+						routes[key] = route;
 					}
                 }
             }
@@ -137,7 +137,7 @@ public partial class SignalsPage : ContentPage
 		{
 			var locations = PageModel.Locations;
 			Location loc = null;
-            long p = 0;
+            long missionId = 0;
 			lock (locations)
 			{
 				foreach (long key in locations.Keys) {
@@ -151,7 +151,7 @@ public partial class SignalsPage : ContentPage
 							if (location.Time <= PageModel.MarkerTime)
 							{
 								loc = location;
-								p = key;
+								missionId = key;
 							}
 						}
 					}
@@ -159,7 +159,7 @@ public partial class SignalsPage : ContentPage
 			}
 			if(loc != null)
 			{
-				this.CurrMissionId = p;
+				this.CurrMissionId = missionId;
 				this.mapView.Pins.Clear();
 				this.mapView.Pins.Add(new Mapsui.UI.Maui.Pin { Position = new Mapsui.UI.Maui.Position(loc.Lat, loc.Lng), Label = PageModel.MarkerTime.ToLongTimeString() });
 				DrawMapElements();
