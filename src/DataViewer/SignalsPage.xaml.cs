@@ -275,8 +275,8 @@ public partial class SignalsPage : ContentPage
 			{
 				sw.Write(s.NameEN);
 				sw.Write(";");
-				foreach (var mission in PageModel.Data.Values)
-					foreach (var list in mission.Values) 
+				foreach (var samplesByMission in PageModel.Data.Values)
+					foreach (var list in samplesByMission.Values) 
 						foreach(Data d in list)
 						{
 							if(d.TimeStamp >= this.PageModel.From && d.TimeStamp <= this.PageModel.To)
@@ -285,9 +285,9 @@ public partial class SignalsPage : ContentPage
 			}
 			sw.WriteLine();
 			Dictionary<Signal, double> fill = new Dictionary<Signal, double>();
-			foreach (var key in timestamps)
+			foreach (var timestamp in timestamps)
 			{
-				sw.Write(key.ToShortDateString() + " " + key.ToLongTimeString());
+				sw.Write(timestamp.ToShortDateString() + " " + timestamp.ToLongTimeString());
                 sw.Write(";");
                 foreach (Signal s in PageModel.Data.Keys)
                 {
@@ -300,7 +300,7 @@ public partial class SignalsPage : ContentPage
                             // value at that time stays empty. With fillGaps, such a cell repeats
                             // the signal's last written value, and stays empty before its first
                             // value.
-                            if (key == d.TimeStamp)
+                            if (timestamp == d.TimeStamp)
 							{
 								sw.Write(d.Value);
 								if(fillGaps)
