@@ -174,11 +174,11 @@ public partial class SelectionPage : ContentPage
         {
             // The loaded file carries no vehicle, so the current page's vehicle is attached before
             // opening it.
-            SignalsPageModel file = await SignalsPageModel.FromStream(await result.OpenReadAsync());
-            if (file == null)
+            SignalsPageModel model = await SignalsPageModel.FromStream(await result.OpenReadAsync());
+            if (model == null)
                 return;
-            file.SelectedVehicle = SelectedVehicle;
-            Navigation.PushAsync(new SignalsPage(file));
+            model.SelectedVehicle = SelectedVehicle;
+            Navigation.PushAsync(new SignalsPage(model));
         }
     }
 }

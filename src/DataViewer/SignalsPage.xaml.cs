@@ -370,11 +370,11 @@ public partial class SignalsPage : ContentPage
 		if(res != null)
 		{
 			// Loaded signals are added to the current selection, which is not cleared first.
-			var s = await SignalsPageModel.FromStream(await res.OpenReadAsync());
-			if (s == null)
+			var loaded = await SignalsPageModel.FromStream(await res.OpenReadAsync());
+			if (loaded == null)
 				return;
-			foreach (var ss in s.SelectedSignals)
-				this.PageModel.AddSelectedSignal(ss);
+			foreach (var signal in loaded.SelectedSignals)
+				this.PageModel.AddSelectedSignal(signal);
 		}
     }
 
