@@ -52,7 +52,7 @@ public partial class SignalsPage : ContentPage
 		// One-shot timer; the first firing after 10 ms fills the result list while textChanged
 		// starts true.
 		this.timer = new System.Threading.Timer(RefreshSignalsList);
-        this.timer.Change(10, -1);
+        this.timer.Change(10, Timeout.Infinite);
         gcGraph.Invalidate();
 
 		this.Title = "Signal Selection - " + spm.SelectedVehicle.VehicleName;
@@ -384,7 +384,7 @@ public partial class SignalsPage : ContentPage
 		textChanged = true;
         // Restarts a one-shot 500 ms timer on each keystroke, so the list is refreshed once typing
         // pauses rather than per character.
-        this.timer.Change(500, -1);
+        this.timer.Change(500, Timeout.Infinite);
     }
 
 	private async void cvSignalsResults_SelectionChanged(object sender, SelectionChangedEventArgs e)
