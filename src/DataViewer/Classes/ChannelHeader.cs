@@ -308,8 +308,8 @@ namespace DataViewer.Classes
                 stream.Seek(42, SeekOrigin.Begin);
                 writer.Write(value);
                 // Version 4 checksum follows the variable EU text. For example, EUFieldLength 5
-                // gives 140 + 4 = 144, the same as Version4CRCPosition.
-                stream.Seek(140 + Convert.ToInt64(EUFieldLength - 1), SeekOrigin.Begin);
+                // gives 140 + 4 = 144.
+                stream.Seek(Version4CRCPosition(), SeekOrigin.Begin);
                 writer.Write(GetCRCV4());
             }
         }
