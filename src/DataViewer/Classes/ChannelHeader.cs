@@ -403,11 +403,11 @@ namespace DataViewer.Classes
             // An odd byte count is padded with a zero, so the last ToInt16 never reads past the
             // end of the array.
             if ((data.Count % 2) > 0) data.Add(0);  // to keep the loop below from hitting its own limits
-            byte[] d2 = data.ToArray();
+            byte[] bytes = data.ToArray();
 
             ushort crc = 0xFFFF;
             for (int ii = 0; ii < data.Count; ii += 2)
-                crc = Math_DoCRC16Step((ushort)BitConverter.ToInt16(d2, ii), crc);
+                crc = Math_DoCRC16Step((ushort)BitConverter.ToInt16(bytes, ii), crc);
             return crc;
         }
 
@@ -463,8 +463,8 @@ namespace DataViewer.Classes
             var data = File.ReadAllBytes(ch.FileNamePath);
             var newFileAsBytes = new byte[data.Length - (int) ch.Offset + 4];
             Array.Copy(data, (int) ch.Offset, newFileAsBytes, 4, newFileAsBytes.Length - 4);
-            var crcAsBytes = GetCRCFromBytes(newFileAsBytes.ToList());
-            Array.Copy(BitConverter.GetBytes(crcAsBytes), 0, newFileAsBytes, 0, 4);
+            var crc = GetCRCFromBytes(newFileAsBytes.ToList());
+            Array.Copy(BitConverter.GetBytes(crc), 0, newFileAsBytes, 0, 4);
             File.WriteAllBytes(file, newFileAsBytes);
         }
 
