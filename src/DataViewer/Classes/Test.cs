@@ -122,17 +122,17 @@ namespace DataViewer.Classes
                 // Set up new module
                 Module newMod = new Module(mod, Modules.Length + 1 + dupMods.Count);
 
-                List<Channel> _dupMods = new List<Channel>();
+                List<Channel> dupChannels = new List<Channel>();
 
                 // Set up new data channels
                 foreach (Channel ch in mod.Channels)
                 {
-                    _dupMods.Add(new Channel(ch, LastFileNumber + 1 + sweepOffset, newMod));
+                    dupChannels.Add(new Channel(ch, LastFileNumber + 1 + sweepOffset, newMod));
                     sweepOffset++;
                 }
 
                 // Add data channels to module
-                newMod.Channels = _dupMods.ToArray();
+                newMod.Channels = dupChannels.ToArray();
 
                 dupMods.Add(newMod);
             }
@@ -155,10 +155,10 @@ namespace DataViewer.Classes
             int channelIndex = 0;
             foreach (Module mod in Modules)
             {
-                foreach (Channel series in mod.Channels)
+                foreach (Channel channel in mod.Channels)
                 {
                     if (channelIndex == channelNumber)
-                        return series;
+                        return channel;
 
                     channelIndex++;
                 }
