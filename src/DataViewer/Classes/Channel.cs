@@ -212,9 +212,6 @@ namespace DataViewer.Classes
             if (SerialNumber.Contains("COPY"))
             {
                 fileTokens = SerialNumber.Split(new[] { "COPY" }, StringSplitOptions.None);
-                int fileId;
-                int.TryParse(fileTokens[fileTokens.Length - 1], out fileId);
-                fileId += 1;
                 SerialNumber = $"{fileTokens[0]}COPY{fileNumber}";
             }
             else
