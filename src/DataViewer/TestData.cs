@@ -131,7 +131,7 @@ namespace DataViewer
         /// Reads the chosen channel's 16-bit samples from its data file, limited to the current
         /// zoom window and thinned to roughly ten times the graph point count, then plots them.
         /// </summary>
-        private void load_Ushort32data(Channel channel, ChannelHeader channelHeader, int channelIndex)
+        private void LoadChannelSamples(Channel channel, ChannelHeader channelHeader, int channelIndex)
         {
             if (channel == null)
                 return;
@@ -668,7 +668,7 @@ namespace DataViewer
                     if (channel == null)
                         return;
                     _channelObject = channel;
-                    load_Ushort32data(_channelObject, _currentChannelHeader, channelIndex);
+                    LoadChannelSamples(_channelObject, _currentChannelHeader, channelIndex);
                 }
             }
             catch (Exception ex)
@@ -700,7 +700,7 @@ namespace DataViewer
                     if (channel == null)
                         return;
                     _channelObject = channel;
-                    load_Ushort32data(channel, null, channelIndex);
+                    LoadChannelSamples(channel, null, channelIndex);
                 }
             }
             catch (Exception ex)
@@ -1024,7 +1024,7 @@ namespace DataViewer
                 if (channel == null)
                     return;
                 _channelObject = channel;
-                load_Ushort32data(_channelObject, _currentChannelHeader, channelIndex);
+                LoadChannelSamples(_channelObject, _currentChannelHeader, channelIndex);
             }
         }
 
