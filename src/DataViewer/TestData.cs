@@ -747,9 +747,9 @@ namespace DataViewer
             List<Tuple<double, short>> sampled = new List<Tuple<double, short>>(threshold);
             // Bucket width over the interior points. For 25,000 points and 2500 out, every is
             // about 9.998.
-            double every = (double)(dataLength - 2) / (double)(threshold - 2);
+            double every = (double)(dataLength - 2) / (threshold - 2);
             int a = 0;
-            Tuple<double, short> maxAreaPoint = new Tuple<double, short>(0d, (short)0);
+            Tuple<double, short> maxAreaPoint = new Tuple<double, short>(0d, 0);
             int nextA = 0;
 
             sampled.Add(data[a]);
