@@ -131,7 +131,7 @@ namespace DataViewer
         /// Reads the chosen channel's 16-bit samples from its data file, limited to the current
         /// zoom window and thinned to roughly ten times the graph point count, then plots them.
         /// </summary>
-        private void load_Ushort32data(Channel channel, ChannelHeader channelHeader, int channelIndex)
+        private void LoadChannelSamples(Channel channel, ChannelHeader channelHeader, int channelIndex)
         {
             if (channel == null)
                 return;
@@ -668,7 +668,7 @@ namespace DataViewer
                     if (channel == null)
                         return;
                     _channelObject = channel;
-                    load_Ushort32data(_channelObject, _currentChannelHeader, channelIndex);
+                    LoadChannelSamples(_channelObject, _currentChannelHeader, channelIndex);
                 }
             }
             catch (Exception ex)
@@ -700,7 +700,7 @@ namespace DataViewer
                     if (channel == null)
                         return;
                     _channelObject = channel;
-                    load_Ushort32data(channel, null, channelIndex);
+                    LoadChannelSamples(channel, null, channelIndex);
                 }
             }
             catch (Exception ex)
@@ -747,9 +747,9 @@ namespace DataViewer
             List<Tuple<double, short>> sampled = new List<Tuple<double, short>>(threshold);
             // Bucket width over the interior points. For 25,000 points and 2500 out, every is
             // about 9.998.
-            double every = (double)(dataLength - 2) / (double)(threshold - 2);
+            double every = (double)(dataLength - 2) / (threshold - 2);
             int a = 0;
-            Tuple<double, short> maxAreaPoint = new Tuple<double, short>(0d, (short)0);
+            Tuple<double, short> maxAreaPoint = new Tuple<double, short>(0d, 0);
             int nextA = 0;
 
             sampled.Add(data[a]);
@@ -1024,7 +1024,7 @@ namespace DataViewer
                 if (channel == null)
                     return;
                 _channelObject = channel;
-                load_Ushort32data(_channelObject, _currentChannelHeader, channelIndex);
+                LoadChannelSamples(_channelObject, _currentChannelHeader, channelIndex);
             }
         }
 
