@@ -528,7 +528,7 @@ namespace CyvaRex.DataViewer
             }
             else
             {
-                pointsPerMm = 10;
+                pointsPerMm = DataFile.DefaultPointsPerMm;
             }
 
             // Adding 0.5 before truncation rounds to the nearest record. For example, X = 12.34
