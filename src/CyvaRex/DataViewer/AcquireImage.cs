@@ -121,8 +121,8 @@ namespace CyvaRex.DataViewer
 			{
 				Graphics g = e.Graphics;
 				g.SmoothingMode = SmoothingMode.HighQuality;
-				float xdiff = (float)Math.Abs(this.Mark.Parameters.Mark.Start.X - this.Mark.Parameters.Mark.End.X);
-				float ydiff = (float)Math.Abs(this.Mark.Parameters.Mark.Start.Y - this.Mark.Parameters.Mark.End.Y);
+				float xdiff = Math.Abs(this.Mark.Parameters.Mark.Start.X - this.Mark.Parameters.Mark.End.X);
+				float ydiff = Math.Abs(this.Mark.Parameters.Mark.Start.Y - this.Mark.Parameters.Mark.End.Y);
 				// The frame is drawn only once start and end differ. The line is drawn either way.
 				if (xdiff + ydiff > 0)
 				{

@@ -499,7 +499,7 @@ namespace CyvaRex.DataViewer
 
                         SetLineElement(XPosition);
 
-                        (zedGraphDataChart as Control).Refresh();
+                        zedGraphDataChart.Refresh();
                     }
                 }
             }
@@ -571,7 +571,7 @@ namespace CyvaRex.DataViewer
                         zedGraphDataChart.GraphPane.GraphObjList.Add(ComparatorLine);
 
 
-                        (zedGraphDataChart as Control).Refresh();
+                        zedGraphDataChart.Refresh();
                         // Repainting the picture box redraws its comparator from
                         // ComparatorXPosition, which was set above.
                         pictureBoxMarkImage.Refresh();
@@ -587,7 +587,7 @@ namespace CyvaRex.DataViewer
                         if(zedGraphDataChart.GraphPane.GraphObjList.Contains(ComparatorLine))
                         {
                             zedGraphDataChart.GraphPane.GraphObjList.Remove(ComparatorLine);
-                            (zedGraphDataChart as Control).Refresh();
+                            zedGraphDataChart.Refresh();
                         }
                     }
                 }
@@ -954,7 +954,7 @@ namespace CyvaRex.DataViewer
                 ChartLines["SCoF"].IsVisible = checkBoxSCoF.Checked;
                 ChartLines["Contrast"].IsVisible = checkBoxContrast.Checked;
                 zedGraphDataChart.GraphPane.AxisChange(); // Just in case the mins and maxes changed
-                (zedGraphDataChart as Control).Refresh();
+                zedGraphDataChart.Refresh();
             }
         }
 
@@ -1069,7 +1069,7 @@ namespace CyvaRex.DataViewer
                     zedGraphDataChart.GraphPane.XAxis.Scale.FontSpec.Size = 10;
                     zedGraphDataChart.GraphPane.YAxis.Scale.FontSpec.Size = 10;
                     zedGraphDataChart.GraphPane.XAxis.Title.FontSpec.Size = 11;
-                    (zedGraphDataChart as Control).Refresh();
+                    zedGraphDataChart.Refresh();
 
                     scofMean.Text = String.Format("{0:0.000}", Project.Samples["_ANON"][Mark].CalculateScofMean());
                     // The standard deviation is computed around the mean passed in, so the mean is
@@ -1096,7 +1096,7 @@ namespace CyvaRex.DataViewer
                 zedGraphDataChart.GraphPane.Title.Text = "";
                 zedGraphDataChart.GraphPane.CurveList.Clear();
                 zedGraphDataChart.GraphPane.AxisChange();
-                (zedGraphDataChart as Control).Refresh();
+                zedGraphDataChart.Refresh();
             }
 
         }
