@@ -1106,8 +1106,6 @@ namespace CyvaRex.DataViewer
         }
         private void ConfigureGraph()
         {
-            GraphPane myPane = new GraphPane();
-
             ZedGraph.GraphPane.Default.NearestTol = 5;
 
             zedGraphDataChart.IsShowPointValues = true;
