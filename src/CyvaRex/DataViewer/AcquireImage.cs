@@ -88,9 +88,9 @@ namespace CyvaRex.DataViewer
 		private void TextBoxMarkWidth_LostFocus(object sender, EventArgs e)
 		{
 			// Text that does not parse leaves the width unchanged.
-			if (float.TryParse(this.textBoxMarkWidth.Text, out float ww))
+			if (float.TryParse(this.textBoxMarkWidth.Text, out float width))
 			{
-				this.Mark.Parameters.Mark.NominalWidth = ww;
+				this.Mark.Parameters.Mark.NominalWidth = width;
 				this.pictureBoxMarkImage.Refresh();
 			}
 		}
@@ -173,7 +173,7 @@ namespace CyvaRex.DataViewer
 						g.DrawRectangle(pen, rect);
 					}
 					g.ResetTransform();	//	draw this future stuff in regular coordinates
-					Bitmap b1 = new Bitmap(pictureBoxMarkImage.Image);
+					Bitmap sourceImage = new Bitmap(pictureBoxMarkImage.Image);
 					try
 					{
 						if (this.Mark.Parameters.Mark.NominalWidth > 0)
@@ -185,7 +185,7 @@ namespace CyvaRex.DataViewer
 							MarkRegionSelected.Invoke(
 								this.Mark.Parameters.Name,
 								AcquireImage.CropRotatedRect(
-									b1,                                                                     // source image
+									sourceImage,                                                            // source image
 									new Rectangle(this.Mark.Parameters.Mark.Start, new Size((int)markLength, (int)markWidth)),  //	region of mark in source image
 									(int)(4f * this.Dpi / 25.4f),
 									extraWidth,
@@ -203,7 +203,7 @@ namespace CyvaRex.DataViewer
 					}
 					finally
 					{
-						b1.Dispose();
+						sourceImage.Dispose();
 					}
 				}
 			}
