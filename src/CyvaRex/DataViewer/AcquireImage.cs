@@ -57,10 +57,10 @@ namespace CyvaRex.DataViewer
 		/// the Model_Evaluations form that there's a new image to be saved.
 		/// </summary>
 		/// <param name="hasSrcImage"></param>
-		/// <param name="changeSrcImage"></param>
+		/// <param name="sameSrcImage"></param>
 		/// <param name="srcImage"></param>
 		/// <param name="mark"></param>
-		public void MarkChosen(bool hasSrcImage, bool changeSrcImage, System.Drawing.Image srcImage, Data.Format.DataFile mark)
+		public void MarkChosen(bool hasSrcImage, bool sameSrcImage, System.Drawing.Image srcImage, Data.Format.DataFile mark)
 		{
 			// Nothing happens when the new mark has the same name as the current one.
 			if (Mark.Parameters.Name != mark.Parameters.Name)
@@ -373,9 +373,9 @@ namespace CyvaRex.DataViewer
 		#endregion	//	Event Handlers
 	}
 	/// <summary>
-	/// The dpi argument receives pixels per millimetre (Dpi / 25.4), for example 11.81 at 300 dpi.
+	/// The dpmm argument receives pixels per millimetre (Dpi / 25.4), for example 11.81 at 300 dpi.
 	/// </summary>
-	public delegate void MarkRegionSelectedHandler(string markName, Image markImg, float dpi, Point start, Point end);
+	public delegate void MarkRegionSelectedHandler(string markName, Image markImg, float dpmm, Point start, Point end);
 
 	public delegate void SourceImageAcquiredHandler(string markName, Image markImageRaw);
 }

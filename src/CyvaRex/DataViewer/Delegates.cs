@@ -9,7 +9,7 @@ namespace CyvaRex.DataViewer
     /// </summary>
     public delegate void ChartPositionChangedHandler(int point);
 
-    public delegate void MarkChosenHandler(bool hasSrcImage, bool changeSrcImage, Image srcImage, DataFile mark);
+    public delegate void MarkChosenHandler(bool hasSrcImage, bool sameSrcImage, Image srcImage, DataFile mark);
 
     /// <summary>
     /// Returns true when the whole application may exit.
