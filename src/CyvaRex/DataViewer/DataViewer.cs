@@ -18,8 +18,8 @@ namespace CyvaRex.DataViewer
         /// Both events start with an empty handler, so raising them with no subscribers never
         /// throws.
         /// </summary>
-        public event ChartPositionChangedHandler ChartPositionChanged = (d) => { return; };
-        public event MarkChosenHandler MarkChosen = (d, e, g, v) => { return; };
+        public event ChartPositionChangedHandler ChartPositionChanged = delegate { };
+        public event MarkChosenHandler MarkChosen = delegate { };
         private bool ShowComparator = true;
 
         /* When created from the CalibrationMachine */
