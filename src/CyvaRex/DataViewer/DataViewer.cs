@@ -353,8 +353,8 @@ namespace CyvaRex.DataViewer
 
         private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            AboutDataViewer ci = new AboutDataViewer();
-            ci.Show();
+            AboutDataViewer about = new AboutDataViewer();
+            about.Show();
         }
 
         private void imageToolStripMenuItem_Click(object sender, EventArgs e)
