@@ -57,10 +57,10 @@ namespace CyvaRex.DataViewer
 		/// the Model_Evaluations form that there's a new image to be saved.
 		/// </summary>
 		/// <param name="hasSrcImage"></param>
-		/// <param name="changeSrcImage"></param>
+		/// <param name="sameSrcImage"></param>
 		/// <param name="srcImage"></param>
 		/// <param name="mark"></param>
-		public void MarkChosen(bool hasSrcImage, bool changeSrcImage, System.Drawing.Image srcImage, Data.Format.DataFile mark)
+		public void MarkChosen(bool hasSrcImage, bool sameSrcImage, System.Drawing.Image srcImage, Data.Format.DataFile mark)
 		{
 			// Nothing happens when the new mark has the same name as the current one.
 			if (Mark.Parameters.Name != mark.Parameters.Name)
@@ -88,9 +88,9 @@ namespace CyvaRex.DataViewer
 		private void TextBoxMarkWidth_LostFocus(object sender, EventArgs e)
 		{
 			// Text that does not parse leaves the width unchanged.
-			if (float.TryParse(this.textBoxMarkWidth.Text, out float ww))
+			if (float.TryParse(this.textBoxMarkWidth.Text, out float width))
 			{
-				this.Mark.Parameters.Mark.NominalWidth = ww;
+				this.Mark.Parameters.Mark.NominalWidth = width;
 				this.pictureBoxMarkImage.Refresh();
 			}
 		}
@@ -121,8 +121,8 @@ namespace CyvaRex.DataViewer
 			{
 				Graphics g = e.Graphics;
 				g.SmoothingMode = SmoothingMode.HighQuality;
-				float xdiff = (float)Math.Abs(this.Mark.Parameters.Mark.Start.X - this.Mark.Parameters.Mark.End.X);
-				float ydiff = (float)Math.Abs(this.Mark.Parameters.Mark.Start.Y - this.Mark.Parameters.Mark.End.Y);
+				float xdiff = Math.Abs(this.Mark.Parameters.Mark.Start.X - this.Mark.Parameters.Mark.End.X);
+				float ydiff = Math.Abs(this.Mark.Parameters.Mark.Start.Y - this.Mark.Parameters.Mark.End.Y);
 				// The frame is drawn only once start and end differ. The line is drawn either way.
 				if (xdiff + ydiff > 0)
 				{
@@ -173,7 +173,7 @@ namespace CyvaRex.DataViewer
 						g.DrawRectangle(pen, rect);
 					}
 					g.ResetTransform();	//	draw this future stuff in regular coordinates
-					Bitmap b1 = new Bitmap(pictureBoxMarkImage.Image);
+					Bitmap sourceImage = new Bitmap(pictureBoxMarkImage.Image);
 					try
 					{
 						if (this.Mark.Parameters.Mark.NominalWidth > 0)
@@ -185,7 +185,7 @@ namespace CyvaRex.DataViewer
 							MarkRegionSelected.Invoke(
 								this.Mark.Parameters.Name,
 								AcquireImage.CropRotatedRect(
-									b1,                                                                     // source image
+									sourceImage,                                                            // source image
 									new Rectangle(this.Mark.Parameters.Mark.Start, new Size((int)markLength, (int)markWidth)),  //	region of mark in source image
 									(int)(4f * this.Dpi / 25.4f),
 									extraWidth,
@@ -203,7 +203,7 @@ namespace CyvaRex.DataViewer
 					}
 					finally
 					{
-						b1.Dispose();
+						sourceImage.Dispose();
 					}
 				}
 			}
@@ -373,9 +373,9 @@ namespace CyvaRex.DataViewer
 		#endregion	//	Event Handlers
 	}
 	/// <summary>
-	/// The dpi argument receives pixels per millimetre (Dpi / 25.4), for example 11.81 at 300 dpi.
+	/// The dpmm argument receives pixels per millimetre (Dpi / 25.4), for example 11.81 at 300 dpi.
 	/// </summary>
-	public delegate void MarkRegionSelectedHandler(string markName, Image markImg, float dpi, Point start, Point end);
+	public delegate void MarkRegionSelectedHandler(string markName, Image markImg, float dpmm, Point start, Point end);
 
 	public delegate void SourceImageAcquiredHandler(string markName, Image markImageRaw);
 }

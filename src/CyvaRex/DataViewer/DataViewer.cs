@@ -18,8 +18,8 @@ namespace CyvaRex.DataViewer
         /// Both events start with an empty handler, so raising them with no subscribers never
         /// throws.
         /// </summary>
-        public event ChartPositionChangedHandler ChartPositionChanged = (d) => { return; };
-        public event MarkChosenHandler MarkChosen = (d, e, g, v) => { return; };
+        public event ChartPositionChangedHandler ChartPositionChanged = delegate { };
+        public event MarkChosenHandler MarkChosen = delegate { };
         private bool ShowComparator = true;
 
         /* When created from the CalibrationMachine */
@@ -353,8 +353,8 @@ namespace CyvaRex.DataViewer
 
         private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            AboutDataViewer ci = new AboutDataViewer();
-            ci.Show();
+            AboutDataViewer about = new AboutDataViewer();
+            about.Show();
         }
 
         private void imageToolStripMenuItem_Click(object sender, EventArgs e)
@@ -499,7 +499,7 @@ namespace CyvaRex.DataViewer
 
                         SetLineElement(XPosition);
 
-                        (zedGraphDataChart as Control).Refresh();
+                        zedGraphDataChart.Refresh();
                     }
                 }
             }
@@ -528,7 +528,7 @@ namespace CyvaRex.DataViewer
             }
             else
             {
-                pointsPerMm = 10;
+                pointsPerMm = DataFile.DefaultPointsPerMm;
             }
 
             // Adding 0.5 before truncation rounds to the nearest record. For example, X = 12.34
@@ -571,7 +571,7 @@ namespace CyvaRex.DataViewer
                         zedGraphDataChart.GraphPane.GraphObjList.Add(ComparatorLine);
 
 
-                        (zedGraphDataChart as Control).Refresh();
+                        zedGraphDataChart.Refresh();
                         // Repainting the picture box redraws its comparator from
                         // ComparatorXPosition, which was set above.
                         pictureBoxMarkImage.Refresh();
@@ -587,7 +587,7 @@ namespace CyvaRex.DataViewer
                         if(zedGraphDataChart.GraphPane.GraphObjList.Contains(ComparatorLine))
                         {
                             zedGraphDataChart.GraphPane.GraphObjList.Remove(ComparatorLine);
-                            (zedGraphDataChart as Control).Refresh();
+                            zedGraphDataChart.Refresh();
                         }
                     }
                 }
@@ -954,7 +954,7 @@ namespace CyvaRex.DataViewer
                 ChartLines["SCoF"].IsVisible = checkBoxSCoF.Checked;
                 ChartLines["Contrast"].IsVisible = checkBoxContrast.Checked;
                 zedGraphDataChart.GraphPane.AxisChange(); // Just in case the mins and maxes changed
-                (zedGraphDataChart as Control).Refresh();
+                zedGraphDataChart.Refresh();
             }
         }
 
@@ -1069,7 +1069,7 @@ namespace CyvaRex.DataViewer
                     zedGraphDataChart.GraphPane.XAxis.Scale.FontSpec.Size = 10;
                     zedGraphDataChart.GraphPane.YAxis.Scale.FontSpec.Size = 10;
                     zedGraphDataChart.GraphPane.XAxis.Title.FontSpec.Size = 11;
-                    (zedGraphDataChart as Control).Refresh();
+                    zedGraphDataChart.Refresh();
 
                     scofMean.Text = String.Format("{0:0.000}", Project.Samples["_ANON"][Mark].CalculateScofMean());
                     // The standard deviation is computed around the mean passed in, so the mean is
@@ -1096,7 +1096,7 @@ namespace CyvaRex.DataViewer
                 zedGraphDataChart.GraphPane.Title.Text = "";
                 zedGraphDataChart.GraphPane.CurveList.Clear();
                 zedGraphDataChart.GraphPane.AxisChange();
-                (zedGraphDataChart as Control).Refresh();
+                zedGraphDataChart.Refresh();
             }
 
         }
@@ -1106,8 +1106,6 @@ namespace CyvaRex.DataViewer
         }
         private void ConfigureGraph()
         {
-            GraphPane myPane = new GraphPane();
-
             ZedGraph.GraphPane.Default.NearestTol = 5;
 
             zedGraphDataChart.IsShowPointValues = true;
