@@ -336,9 +336,6 @@ public partial class GraphControl : ContentView
         clickPoint = null;
         canGraph.SetClickPoint(clickPoint);
 
-        // The UtcNow values are placeholders; only the Running and Completed branches use these
-        // locals, after assigning them.
-        DateTime localFrom = DateTime.UtcNow, localTo = DateTime.UtcNow;
         switch (e.Status)
         {
             case GestureStatus.Started:
@@ -356,22 +353,10 @@ public partial class GraphControl : ContentView
                     currPinchScale *= e.Scale;
                     currScaleOrigin = e.ScaleOrigin;
 
-                    // While running, the pinch pans by the origin's movement and zooms by the
-                    // accumulated scale, but only in the graph; From and To are left as they were
-                    // at the start. The origin is a fraction of the control, so its movement is
-                    // scaled by the width to pixels.
-                    double distance = (currScaleOrigin.X - startScaleOrigin.X) * Width;
-
-                    TimeSpan diffSpan = ((To - From) / (Width - canGraph.LegendWidth - canGraph.ValueWidth)) * -distance;
-
-                    localFrom = From + diffSpan;
-                    localTo = To + diffSpan;
-
-                    TimeSpan span = (localTo - localFrom) * currScaleOrigin.X /
-                    ((Width - canGraph.LegendWidth - canGraph.ValueWidth) / (Width));
-
-                    canGraph.SetTimeRange(localFrom + span - span / currPinchScale,
-                        localFrom + span + (localTo - localFrom - span) / currPinchScale);
+                    // While running, the pinch is shown only in the graph; From and To are left as
+                    // they were at the start.
+                    (DateTime pinchedFrom, DateTime pinchedTo) = PinchedRange();
+                    canGraph.SetTimeRange(pinchedFrom, pinchedTo);
 
                     gv.Invalidate();
                     break;
@@ -381,23 +366,8 @@ public partial class GraphControl : ContentView
                     pinchRunning = false;
                     currPinchScale *= e.Scale;
 
-                    // On completion the pan and the zoom shown while running are applied to From
-                    // and To.
-                    double distance = (currScaleOrigin.X - startScaleOrigin.X) * Width;
-
-                    TimeSpan diffSpan = ((To - From) / (Width - canGraph.LegendWidth - canGraph.ValueWidth)) * -distance;
-
-                    localFrom = From + diffSpan;
-                    localTo = To + diffSpan;
-
-                    TimeSpan span = (localTo - localFrom)  * currScaleOrigin.X /
-                    ((Width - canGraph.LegendWidth - canGraph.ValueWidth) / (Width));
-
-                    DateTime newFrom = localFrom + span - span / currPinchScale;
-                    DateTime newTo = localFrom + span + (localTo - localFrom - span) / currPinchScale;
-
-                    From = newFrom;
-                    To = newTo;
+                    // On completion the range shown while running is applied to From and To.
+                    (From, To) = PinchedRange();
 
                     canGraph.SetTimeRange(From, To);
                     gv.Invalidate();
@@ -408,5 +378,26 @@ public partial class GraphControl : ContentView
                 pinchRunning = false;
                 break;
         }
+    }
+
+    /// <summary>
+    /// The range the pinch shows: From and To panned by the origin's movement, then zoomed by the
+    /// accumulated scale about the origin. The origin is a fraction of the control, so its
+    /// movement is scaled by the width to pixels.
+    /// </summary>
+    (DateTime from, DateTime to) PinchedRange()
+    {
+        double distance = (currScaleOrigin.X - startScaleOrigin.X) * Width;
+
+        TimeSpan diffSpan = ((To - From) / (Width - canGraph.LegendWidth - canGraph.ValueWidth)) * -distance;
+
+        DateTime localFrom = From + diffSpan;
+        DateTime localTo = To + diffSpan;
+
+        TimeSpan span = (localTo - localFrom) * currScaleOrigin.X /
+        ((Width - canGraph.LegendWidth - canGraph.ValueWidth) / (Width));
+
+        return (localFrom + span - span / currPinchScale,
+            localFrom + span + (localTo - localFrom - span) / currPinchScale);
     }
 }
