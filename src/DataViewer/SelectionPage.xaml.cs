@@ -53,20 +53,7 @@ public partial class SelectionPage : ContentPage
                     {
                         m.TimeZone = timeZone;
                     }
-                    Dispatcher.Dispatch(() => cvMissionResults.ItemsSource = missions.FindAll((Mission m) =>
-                    {
-                        if (!string.IsNullOrEmpty(searchText))
-                        {
-                            // Matching is case-sensitive, on the default ToString of the dates
-                            // rather than the displayed strings; a mission without a Reference
-                            // matches on its dates alone.
-                            if (!m.StartDate.ToString().Contains(searchText) && !m.EndDate.ToString().Contains(searchText) && m.Reference?.Contains(searchText) != true)
-                            {
-                                return false;
-                            }
-                        }
-                        return true;
-                    }));
+                    Dispatcher.Dispatch(() => cvMissionResults.ItemsSource = missions.FindAll(MatchesSearch));
                 }
                 else
                 {
@@ -92,18 +79,22 @@ public partial class SelectionPage : ContentPage
             {
                 m.TimeZone = timeZone;
             }
-            Dispatcher.Dispatch(() => cvMissionResults.ItemsSource = missions.FindAll((Mission m) =>
-            {
-                if (!string.IsNullOrEmpty(searchText))
-                {
-                    if (!m.StartDate.ToString().Contains(searchText) && !m.EndDate.ToString().Contains(searchText) && m.Reference?.Contains(searchText) != true)
-                    {
-                        return false;
-                    }
-                }
-                return true;
-            }));
+            Dispatcher.Dispatch(() => cvMissionResults.ItemsSource = missions.FindAll(MatchesSearch));
         }
+    }
+
+    private bool MatchesSearch(Mission m)
+    {
+        if (!string.IsNullOrEmpty(searchText))
+        {
+            // Matching is case-sensitive, on the default ToString of the dates rather than the
+            // displayed strings; a mission without a Reference matches on its dates alone.
+            if (!m.StartDate.ToString().Contains(searchText) && !m.EndDate.ToString().Contains(searchText) && m.Reference?.Contains(searchText) != true)
+            {
+                return false;
+            }
+        }
+        return true;
     }
 
     private async void sbMissions_TextChanged(object sender, TextChangedEventArgs e)
