@@ -149,17 +149,7 @@ namespace AuthenticationLib
             catch (WebException e)
             {
                 Console.WriteLine(e.Message);
-                try
-                {
-                    // e.Response is null when no response arrived (DNS, timeout); LastError then
-                    // gets the WebException's own message.
-                    LoginErrorData error = JsonConvert.DeserializeObject<LoginErrorData>(new StreamReader(e.Response.GetResponseStream()).ReadToEnd());
-                    LastError = error.message;
-                }
-                catch (Exception error)
-                {
-                    LastError = e.Response == null ? e.Message : error.Message;
-                }
+                LastError = ErrorMessage(e);
             }
 
             return loginData != null;
@@ -200,15 +190,7 @@ namespace AuthenticationLib
                 catch (WebException e)
                 {
                     Console.WriteLine(e.Message);
-                    try
-                    {
-                        LoginErrorData error = JsonConvert.DeserializeObject<LoginErrorData>(new StreamReader(e.Response.GetResponseStream()).ReadToEnd());
-                        LastError = error.message;
-                    }
-                    catch (Exception error)
-                    {
-                        LastError = e.Response == null ? e.Message : error.Message;
-                    }
+                    LastError = ErrorMessage(e);
                 }
             }
             catch (Exception e)
@@ -217,6 +199,24 @@ namespace AuthenticationLib
             }
 
             return loginData != null;
+        }
+
+        /// <summary>
+        /// The message of a failed login's response body.
+        /// </summary>
+        private static string ErrorMessage(WebException e)
+        {
+            try
+            {
+                // e.Response is null when no response arrived (DNS, timeout); the message is then
+                // the WebException's own.
+                LoginErrorData error = JsonConvert.DeserializeObject<LoginErrorData>(new StreamReader(e.Response.GetResponseStream()).ReadToEnd());
+                return error.message;
+            }
+            catch (Exception error)
+            {
+                return e.Response == null ? e.Message : error.Message;
+            }
         }
     }
 }
