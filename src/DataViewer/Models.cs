@@ -430,18 +430,24 @@ namespace DataViewer
         /// </summary>
         public void SignalToFront(Signal signal)
         {
-            lock (selectedSignals) selectedSignals.Remove(new UISignal(signal));
             UISignal s = new UISignal(signal);
-            lock (selectedSignals) selectedSignals.AddFirst(s);
+            lock (selectedSignals)
+            {
+                selectedSignals.Remove(new UISignal(signal));
+                selectedSignals.AddFirst(s);
+            }
             validateData = true;
             NotifyPropertyChanged("SelectedSignals");
         }
 
         public void SignalToBottom(Signal signal)
         {
-            lock (selectedSignals) selectedSignals.Remove(new UISignal(signal));
             UISignal s = new UISignal(signal);
-            lock (selectedSignals) selectedSignals.AddLast(s);
+            lock (selectedSignals)
+            {
+                selectedSignals.Remove(new UISignal(signal));
+                selectedSignals.AddLast(s);
+            }
             validateData = true;
             NotifyPropertyChanged("SelectedSignals");
         }
